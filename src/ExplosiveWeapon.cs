@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class ExplosiveWeapon : UnitWeapon
+{
+    public float ChargeTime;
+    public float RadiusRange;
+}

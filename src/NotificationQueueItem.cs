@@ -1,0 +1,6 @@
+using System;
+
+public class NotificationQueueItem {
+	public string ID;
+	public Action action;
+}

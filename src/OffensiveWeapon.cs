@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class OffensiveWeapon : UnitWeapon
+{
+    public float ChargeTime;
+    public float CoolDownTime;   
+}
