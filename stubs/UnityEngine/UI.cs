@@ -1,0 +1,139 @@
+// Stand-in for Unity UI (UnityEngine.UI, .EventSystems, .Events): components hold their values, nothing is drawn;
+// a test taps a button through onClick.Invoke() or a handler's OnPointerClick.
+using System;
+using System.Collections.Generic;
+using UnityEngine.EventSystems;
+
+namespace UnityEngine
+{
+	public class CanvasGroup : Behaviour
+	{
+		public float alpha = 1f;
+		public bool interactable = true;
+		public bool blocksRaycasts = true;
+	}
+
+	public class Canvas : Behaviour { }
+
+	public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
+	public enum HorizontalWrapMode { Wrap, Overflow }
+}
+
+namespace UnityEngine.Events
+{
+	public delegate void UnityAction();
+
+	public class UnityEvent
+	{
+		readonly List<UnityAction> listeners = new List<UnityAction>();
+		public void AddListener(UnityAction call) { listeners.Add(call); }
+		public void RemoveListener(UnityAction call) { listeners.Remove(call); }
+		public void RemoveAllListeners() { listeners.Clear(); }
+		public void Invoke() { foreach (UnityAction a in listeners.ToArray()) a(); }
+	}
+}
+
+namespace UnityEngine.EventSystems
+{
+	public struct RaycastResult
+	{
+		public GameObject gameObject;
+		public Vector3 worldPosition;
+	}
+
+	public class PointerEventData
+	{
+		public Vector2 position { get; set; }
+		public Vector2 pressPosition { get; set; }
+		public Vector2 delta { get; set; }
+		public RaycastResult pointerCurrentRaycast { get; set; }
+		public GameObject pointerPress { get; set; }
+	}
+
+	public interface IEventSystemHandler { }
+	public interface IPointerClickHandler : IEventSystemHandler { void OnPointerClick(PointerEventData eventData); }
+	public interface IPointerDownHandler : IEventSystemHandler { void OnPointerDown(PointerEventData eventData); }
+	public interface IPointerUpHandler : IEventSystemHandler { void OnPointerUp(PointerEventData eventData); }
+	public interface IPointerEnterHandler : IEventSystemHandler { void OnPointerEnter(PointerEventData eventData); }
+	public interface IPointerExitHandler : IEventSystemHandler { void OnPointerExit(PointerEventData eventData); }
+	public interface IBeginDragHandler : IEventSystemHandler { void OnBeginDrag(PointerEventData eventData); }
+	public interface IDragHandler : IEventSystemHandler { void OnDrag(PointerEventData eventData); }
+	public interface IEndDragHandler : IEventSystemHandler { void OnEndDrag(PointerEventData eventData); }
+}
+
+namespace UnityEngine.UI
+{
+	public class Graphic : MonoBehaviour
+	{
+		[SerializeField] Color m_Color = Color.white;
+		public virtual Color color { get { return m_Color; } set { m_Color = value; } }
+		public RectTransform rectTransform { get { return transform as RectTransform; } }
+	}
+
+	public class Text : Graphic
+	{
+		public string text = "";
+		public int fontSize = 14;
+		public TextAnchor alignment;
+		public HorizontalWrapMode horizontalOverflow;
+	}
+
+	public class Image : Graphic
+	{
+		public Sprite sprite;
+		public float fillAmount = 1f;
+	}
+
+	public class RawImage : Graphic
+	{
+		public Texture texture;
+	}
+
+	public struct ColorBlock
+	{
+		public Color normalColor { get; set; }
+		public Color disabledColor { get; set; }
+	}
+
+	public class Selectable : MonoBehaviour
+	{
+		public bool interactable = true;
+		public Graphic targetGraphic;
+		public ColorBlock colors { get { return new ColorBlock { normalColor = Color.white, disabledColor = new Color(0.78f, 0.78f, 0.78f, 0.5f) }; } }
+	}
+
+	public class Button : Selectable, IPointerClickHandler
+	{
+		public class ButtonClickedEvent : Events.UnityEvent { }
+		[NonSerialized] public ButtonClickedEvent onClick = new ButtonClickedEvent();
+
+		public void OnPointerClick(PointerEventData eventData)
+		{
+			if (interactable && isActiveAndEnabled) onClick.Invoke();
+		}
+	}
+
+	public class Slider : Selectable
+	{
+		public float minValue;
+		public float maxValue = 1f;
+		[SerializeField] float m_Value;
+		public float value { get { return m_Value; } set { m_Value = Mathf.Clamp(value, minValue, maxValue); } }
+	}
+
+	public class Toggle : Selectable
+	{
+		public bool isOn;
+	}
+
+	public class ScrollRect : MonoBehaviour
+	{
+		public float verticalNormalizedPosition { get; set; }
+		public float horizontalNormalizedPosition { get; set; }
+	}
+
+	public class CanvasScaler : MonoBehaviour
+	{
+		public Vector2 referenceResolution = new Vector2(1280, 720);
+	}
+}
