@@ -2,10 +2,7 @@ using UnityEngine;
 using System;
 using UnityEngine.UI;
 using DG.Tweening;
-using SubjectNerd.Utilities;
 using Vectrosity;
-using SampleClassLibrary;
-using LitJson;
 
 public class CapturePlanetTile : MonoBehaviour {
 

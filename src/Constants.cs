@@ -115,6 +115,10 @@ public class Constants
 		Upgrades						//Upgrades
 	}
 
+	public class GameConstants {
+		public enum TunBool { False, True }
+	}
+
 	public enum UnitUpgradeLevel {
 		one,
 		two,

@@ -2,10 +2,8 @@ using UnityEngine;
 using System;
 using UnityEngine.UI;
 using DG.Tweening;
-using SubjectNerd.Utilities;
 using Soomla.Store;
 using Soomla.Store.norlavia;
-using LitJson;
 
 public class CurrencyReader : MonoBehaviour {
 	public Text Amount;

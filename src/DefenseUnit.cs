@@ -195,7 +195,7 @@ public class DefenseUnit : MonoBehaviour, IReset, IDamageType, IInitialize, IPre
     void HandlemotherShipAlive(GameObject motherShip)
     {
         
-        if (parent.CompareTag(Tags.TagValues[(int)Tags.Values.DefenseAttackUnit]) && !motherShipInSight)
+        if (parent.CompareTag(Tags.TagValues[(int)Tags.GameTags.OUnit]) && !motherShipInSight)
         {
             motherShipInSight = true;
 			LeanTween.value (gameObject, 0f, 1f, 2f).setOnComplete (delegate() {
@@ -278,9 +278,9 @@ public class DefenseUnit : MonoBehaviour, IReset, IDamageType, IInitialize, IPre
 
     void OnTriggerEnter2D(Collider2D col)
     {
-        if (col.gameObject.CompareTag(Tags.TagValues[(int)Tags.Values.EnemyUnit]))
+        if (col.gameObject.CompareTag(Tags.TagValues[(int)Tags.GameTags.Enemy]))
         {
-            if (gameObject.CompareTag(Tags.TagValues[(int)Tags.Values.EMPUnit]) || gameObject.CompareTag(Tags.TagValues[(int)Tags.Values.DefenseUnit]))
+            if (gameObject.CompareTag(Tags.TagValues[(int)Tags.GameTags.Explosive]) || gameObject.CompareTag(Tags.TagValues[(int)Tags.GameTags.DUnit]))
             {
                 return;
             }

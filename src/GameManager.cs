@@ -53,7 +53,8 @@ public class GameManager : Singleton<GameManager>,IInitCallBack
     public enum GameType
     {
         Normal,
-        Survival
+        Survival,
+        Campaign = Normal, Stages = Normal, Story = Normal, Adventure = Normal, Regular = Normal
     }
 
     public delegate void UpdatePower();

@@ -167,7 +167,7 @@ public class GeneralPool : Singleton<GeneralPool>, IInitCallBack
 				}	
 
 
-				if(itemInstance.CompareTag(Tags.TagValues[(int)Tags.GameTags.GameUI]))
+				if(itemInstance.CompareTag(Tags.TagValues[(int)Tags.GameTags.UI]))
 				{
 					UIAnimator uianim = itemInstance.GetComponent<UIAnimator>();
 					if(uianim != null)

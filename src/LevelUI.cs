@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine.UI;
 using Soomla.Store;
+using norlavia = Soomla.Store.norlavia;
 using System;
 using System.Linq;
 public class LevelUI : MonoBehaviour {

@@ -3,7 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Xml;
-using Tags;
+using static Tags;
 
 public class PlanetSystemDetails : Singleton<PlanetSystemDetails>, IInitCallBack
 {

@@ -1,5 +1,5 @@
 using UnityEngine;
-using Tags;
+using static Tags;
 using System;
 
 public class PopUpMenuSystem:Singleton<PopUpMenuSystem>,IInitCallBack {

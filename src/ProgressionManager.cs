@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Collections.Generic;
 using Soomla.Store;
 using Soomla.Store.norlavia;
-using Tags;
+using static Tags;
 using UnityEngine.SceneManagement;
 
 public class ProgressionManager : Singleton<ProgressionManager> {

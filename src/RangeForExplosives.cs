@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using LuaInterface;
 
 public class RangeForExplosives : MonoBehaviour {
 

@@ -84,7 +84,7 @@ public class UITutorialSystem : Singleton<UITutorialSystem>, IInitCallBack
                     {
                         ShowTutorial(TutorialType.MeteorStrike,2);
                         Singleton<GameManager>.Instance.StartSpawningEnemiesEvent();
-                    }else if(CurrentGame.currentStage.ID.Equals("HestiaS1") && CurrentGame.currentDifficultyChosen == GameManager.Difficulty.Easy)   //hestia stage 1
+                    }else if(CurrentGame.currentStage.ID.Equals("HestiaS1") && CurrentGame.currentDifficultyChosen == DifficultyLevel.name.Normal)   //hestia stage 1
                     {
                         GUIPodScript.modulePODAvailable += HandlemodulePODAvailable;
                         GUIPodScript.weaponDropped += HandleweaponDroppedOpenTut;

@@ -30,6 +30,36 @@ namespace UnityEngine
 			return new Vector2(Math.Max(0, Math.Abs(d.x) - h.x), Math.Max(0, Math.Abs(d.y) - h.y)).magnitude;
 		}
 
+		// Where the segment a-b first touches the shape, as a fraction of its length (0 when a is inside), or -1.
+		internal float Intersect(Vector2 a, Vector2 b)
+		{
+			if (Contains(a)) return 0;
+			Vector2 d = b - a, f = a - Center;
+			if (Radius > 0)
+			{
+				float qa = d.x * d.x + d.y * d.y, qb = 2 * (f.x * d.x + f.y * d.y), qc = f.x * f.x + f.y * f.y - Radius * Radius;
+				float disc = qb * qb - 4 * qa * qc;
+				if (qa == 0 || disc < 0) return -1;
+				float t = (-qb - (float)Math.Sqrt(disc)) / (2 * qa);
+				return t >= 0 && t <= 1 ? t : -1;
+			}
+			float tMin = 0, tMax = 1;
+			float[] o = { f.x, f.y }, dir = { d.x, d.y }, h = { HalfSize.x, HalfSize.y };
+			for (int i = 0; i < 2; i++)
+			{
+				if (Math.Abs(dir[i]) < 1e-9f)
+				{
+					if (Math.Abs(o[i]) > h[i]) return -1;
+					continue;
+				}
+				float t1 = (-h[i] - o[i]) / dir[i], t2 = (h[i] - o[i]) / dir[i];
+				tMin = Math.Max(tMin, Math.Min(t1, t2));
+				tMax = Math.Min(tMax, Math.Max(t1, t2));
+				if (tMin > tMax) return -1;
+			}
+			return tMin;
+		}
+
 		internal bool Overlaps(Collider2D o)
 		{
 			if (Radius > 0) return o.Distance(Center) <= Radius;
@@ -90,18 +120,13 @@ namespace UnityEngine
 		{
 			RaycastHit2D best = new RaycastHit2D();
 			float bestT = float.MaxValue, length = (end - start).magnitude;
-			int steps = Math.Max(1, (int)(length / 0.02f));
 			foreach (Collider2D c in Query(layerMask))
-				for (int i = 0; i <= steps; i++)
-				{
-					float t = (float)i / steps;
-					if (t >= bestT) break;
-					Vector2 p = start + (end - start) * t;
-					if (!c.Contains(p)) continue;
-					bestT = t;
-					best = new RaycastHit2D { collider = c, point = p, distance = length * t };
-					break;
-				}
+			{
+				float t = c.Intersect(start, end);
+				if (t < 0 || t >= bestT) continue;
+				bestT = t;
+				best = new RaycastHit2D { collider = c, point = start + (end - start) * t, distance = length * t };
+			}
 			return best;
 		}
 

@@ -1,0 +1,4 @@
+public interface IDamageType
+{
+	void TakeDamage(DamageSystem.DamageType type, float duration, int totalDamage);
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public interface IDragDrop
+{
+	void DragDrop(GameObject draggingObject);
+}

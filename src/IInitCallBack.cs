@@ -1,0 +1,4 @@
+public interface IInitCallBack
+{
+	void Init(System.Action callBack);
+}

@@ -1,0 +1,4 @@
+public interface IPreDeath
+{
+	void PreDeath();
+}

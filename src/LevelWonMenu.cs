@@ -1,0 +1,75 @@
+using UnityEngine;
+using System.Collections;
+using System.Collections.Generic;
+using Soomla;
+using Soomla.Store;
+
+public class LevelWonMenu : MonoBehaviour, IReset {
+
+	public GameObject RewardsContainer;
+	public UnityEngine.UI.Text BonusText;
+
+	List<VirtualItemReward> rewards;
+	List<GameObject> rewardCards = new List<GameObject>();
+
+	void OnEnable(){
+		RewardSystem.rewardBonusEvent += HandlerewardBonusEvent;
+		StartCoroutine(CompleteLevel());
+	}
+
+	void OnDisable(){
+		RewardSystem.rewardBonusEvent -= HandlerewardBonusEvent;
+	}
+
+	IEnumerator CompleteLevel(){
+		yield return null;
+
+		rewards = Singleton<RewardSystem>.Instance.GetRewardsForCurrentLevel();
+		if(rewards != null){
+			Singleton<RewardSystem>.Instance.GiveRewardsForCurrentLevel();
+			Singleton<RewardSystem>.Instance.RetrieveRewardBonuses();
+			ShowRewards();
+		}
+
+		Singleton<GameDataManager>.Instance.SetCurrentLevelComplete();
+		Singleton<GameStatistics>.Instance.LogLevelWonStat(CurrentGame.currentDifficultyChosen);
+	}
+
+	void HandlerewardBonusEvent(Dictionary<string, List<RewardBonusContent>> bonuses){
+		List<string> bonusLines = new List<string>();
+		for(int i = 0; i < rewards.Count; i++){
+			if(bonuses.ContainsKey(rewards[i].AssociatedItemId)){
+				int baseAmount = rewards[i].Amount;
+				foreach(RewardBonusContent bonus in bonuses[rewards[i].AssociatedItemId]){
+					int extra = baseAmount * bonus.bonusPercent / 100;
+					if(extra > 0){
+						StoreInventory.GiveItem(rewards[i].AssociatedItemId, extra);
+						rewards[i].Amount += extra;
+						bonusLines.Add(bonus.bonusMsg + " +" + extra);
+					}
+				}
+			}
+		}
+		BonusText.text = string.Join("\n", bonusLines.ToArray());
+	}
+
+	void ShowRewards(){
+		for(int i = 0; i < rewards.Count; i++){
+			if(rewards[i].Amount > 0){
+				GameObject card = Singleton<GeneralPool>.Instance.getItemFromPool(Tags.GameTags.UI, "RewardCard");
+				card.transform.SetParent(RewardsContainer.transform);
+				card.transform.localScale = Vector3.one;
+				card.GetComponent<RewardCard>().Initialize(rewards[i]);
+				rewardCards.Add(card);
+			}
+		}
+	}
+
+	public void ResetToDefaults(){
+		for(int i = 0; i < rewardCards.Count; i++){
+			Singleton<GeneralPool>.Instance.returnItemToPool(rewardCards[i]);
+		}
+		rewardCards.Clear();
+		BonusText.text = string.Empty;
+	}
+}

@@ -1,0 +1,6 @@
+[System.Serializable]
+public class UnitsData
+{
+	public string name;
+	public UpgradeChain.UnitUpgradeLevel currentUpgLevel;
+}

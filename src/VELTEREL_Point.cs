@@ -1,0 +1,6 @@
+[System.Serializable]
+public class VELTEREL_Point
+{
+	public float x;
+	public float y;
+}
