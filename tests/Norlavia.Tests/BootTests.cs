@@ -1,16 +1,107 @@
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
 public class BootTests
 {
 	[Fact]
-	public void BootsFromTheLogoToTheMainMenu()
+	public void BootsFromTheLogoThroughEveryManagerToTheMainMenu()
 	{
 		Game.Boot();
+		Assert.Equal("Scene_Main_Menu", Game.Scene);
 		Assert.Equal(1, PlayerPrefs.GetInt("BootUpCount", 0));
 		Assert.True(File.Exists(Path.Combine(Game.DataPath, "PData.pds")));
+		Assert.True(Singleton<Soomla.Store.norlavia.Store>.Instance.storeInitialized);
 		Assert.True(Singleton<ProgressionManager>.Instance.initialized);
 		Assert.Empty(Game.Errors);
+	}
+
+	[Fact]
+	public void CataloguesAreReadFromTheData()
+	{
+		Game.Boot();
+		PlanetSystemDetails systems = Singleton<PlanetSystemDetails>.Instance;
+		Assert.Equal(new[] { "Alpha-R24", "Beta-X9", "Gamma-P7" }, systems.PlanetarySystems.Select(s => s.ID));
+		Assert.Equal(3, systems.GetPlanetStage("HestiaS1").stageProperties.Count);
+		Assert.True(systems.GetPlanetStage("tut101").isSingleDifficulty);
+		Assert.Null(systems.GetPlanetarySystemForStageID("nope"));
+		Assert.Equal(14, Singleton<UnitDetails>.Instance.GetAllUnits().Count);
+		Assert.Null(Singleton<UnitDetails>.Instance.GetUnitWeapon("nope"));
+		Assert.NotNull(Singleton<EnemyDetails>.Instance.SM_GetEnemyForLevel(39));
+		Assert.Equal(0, Singleton<EnemyDetails>.Instance.GetValueForEnemyLevel(42));
+		Assert.Null(Singleton<UniverseInfo>.Instance.GetInfo("nope"));
+		Assert.NotEmpty(Singleton<RewardSystem>.Instance.GetRewardsForLevel("HestiaS1", DifficultyLevel.name.Hard));
+	}
+
+	[Fact]
+	public void ProgressIsSavedLoadedAndACorruptSaveIsReplaced()
+	{
+		Game.Boot();
+		Singleton<GameDataManager>.Instance.SetStageStatus("tut101", "Hestia", DifficultyLevel.name.Normal, true);
+		Game.Boot(freshSave: false);
+		Assert.True(Singleton<GameDataManager>.Instance.GetStageCompletionStatus("tut101", DifficultyLevel.name.Normal));
+
+		File.WriteAllText(Path.Combine(Game.DataPath, "PData.pds"), "not a save");
+		Game.Boot(freshSave: false);
+		Assert.Contains(Game.Logs, l => l.StartsWith("Error loading save file!"));
+		Assert.False(Singleton<GameDataManager>.Instance.GetStageCompletionStatus("tut101", DifficultyLevel.name.Normal));
+		Game.Boot(freshSave: false);
+		Assert.DoesNotContain(Game.Logs, l => l.StartsWith("Error loading save file!"));
+	}
+
+	[Fact]
+	public void LevelLoaderChangesSceneBehindTheLoadingScreenAndReturnsPooledObjects()
+	{
+		Game.Boot();
+		GameObject menu = GameObject.Find("MainMenu");
+		GameObject popUp = Singleton<GeneralPool>.Instance.getItemFromPool(Tags.GameTags.UI, "PopUpInfo");
+		LevelLoading loading = Object.FindObjectOfType<LevelLoading>();
+		Time.timeScale = 0;
+
+		Singleton<LevelLoader>.Instance.LoadLevel(Constants.GameLevels.Scene_Splash_Screen);
+		Game.Run(1);
+		Assert.True(menu != null && Time.timeScale == 1);
+
+		Singleton<LevelLoader>.Instance.LoadLevel(Constants.GameLevels.Scene_Main_Menu);
+		Game.Run(0.25f);
+		Assert.True(loading.gameObject.activeSelf);
+		Assert.True(Game.RunUntil(() => menu == null && !loading.gameObject.activeSelf));
+		Assert.NotNull(GameObject.Find("MainMenu"));
+		Assert.False(popUp.activeSelf);
+		Assert.Empty(Game.Errors);
+	}
+
+	[Fact]
+	public void PoolHandsOutAndTakesBackItsItems()
+	{
+		Game.Boot();
+		GeneralPool pool = Singleton<GeneralPool>.Instance;
+		GameObject popUp = pool.getItemFromPool("UI", "PopUpInfo");
+		Assert.True(popUp.activeInHierarchy);
+		Assert.Null(pool.getItemFromPool("UI", "PopUpInfo"));
+		pool.returnItemToPool(popUp);
+		pool.returnItemToPool(popUp);
+		Game.Run(1);
+		Assert.False(popUp.activeSelf);
+		Assert.Same(popUp, pool.getItemFromPool("UI", "PopUpInfo"));
+		Assert.Null(pool.getItemFromPool("Nope", "PopUpInfo"));
+		Assert.Null(pool.getItemFromPool("UI", "Nope"));
+		Assert.Contains("Tag Name does not exist", Game.Logs);
+		Assert.Contains("Item Name does not exist", Game.Logs);
+	}
+
+	[Fact]
+	public void SoundEffectsPlayOnPooledSourcesAndTheMenuMusicLoops()
+	{
+		Game.Boot();
+		AudioManager audio = Singleton<AudioManager>.Instance;
+		Assert.Contains(audio.GetComponents<AudioSource>(), s => s.isPlaying && s.clip.name == "MainMenu");
+		AudioSource sfx = audio.PlayAudioClip("ui_select");
+		Assert.True(sfx.isPlaying && audio.playingSources.Contains(sfx));
+		Game.Run(2);
+		Assert.False(sfx.isPlaying);
+		Assert.Contains(sfx, audio.audioSourcePool);
+		Assert.Null(audio.PlayAudioClip("missing"));
 	}
 }

@@ -9,11 +9,13 @@ public static class Game
 {
 	public static string DataPath;
 	public static readonly List<string> Errors = new List<string>();
+	public static readonly List<string> Logs = new List<string>();
 
 	static Game()
 	{
 		Application.logMessageReceived += (text, stack, type) =>
 		{
+			Logs.Add(text);
 			if (type == LogType.Exception) Errors.Add(text);
 		};
 	}
@@ -23,6 +25,7 @@ public static class Game
 		PlayerLoop.Reset();
 		if (freshSave || DataPath == null) DataPath = Path.Combine(Path.GetTempPath(), "norlavia-test-" + Guid.NewGuid().ToString("N"));
 		Errors.Clear();
+		Logs.Clear();
 		Program.Setup(DataPath);
 		if (!PlayerLoop.RunUntil(() => Scene == Constants.GameLevels.Scene_Main_Menu.ToString() && Singleton<LevelLoader>.Instance.isLoadComplete, 60))
 			throw new Exception("The game did not reach the main menu: " + string.Join("\n", Errors));
