@@ -1,5 +1,4 @@
 using UnityEngine;
-using System.Collections;
 using System.Collections.Generic;
 using Soomla;
 using Soomla.Store;
@@ -9,28 +8,24 @@ public class LevelWonMenu : MonoBehaviour, IReset {
 	public GameObject RewardsContainer;
 	public UnityEngine.UI.Text BonusText;
 
-	List<VirtualItemReward> rewards;
+	protected List<VirtualItemReward> rewards;
 	List<GameObject> rewardCards = new List<GameObject>();
 
 	void OnEnable(){
 		RewardSystem.rewardBonusEvent += HandlerewardBonusEvent;
-		StartCoroutine(CompleteLevel());
+		GiveRewards();
 	}
 
 	void OnDisable(){
 		RewardSystem.rewardBonusEvent -= HandlerewardBonusEvent;
 	}
 
-	IEnumerator CompleteLevel(){
-		yield return null;
-
+	protected virtual void GiveRewards(){
 		rewards = Singleton<RewardSystem>.Instance.GetRewardsForCurrentLevel();
 		if(rewards != null){
 			Singleton<RewardSystem>.Instance.GiveRewardsForCurrentLevel();
-			Singleton<RewardSystem>.Instance.RetrieveRewardBonuses();
 			ShowRewards();
 		}
-
 		Singleton<GameDataManager>.Instance.SetCurrentLevelComplete();
 		Singleton<GameStatistics>.Instance.LogLevelWonStat(CurrentGame.currentDifficultyChosen);
 	}
@@ -42,18 +37,17 @@ public class LevelWonMenu : MonoBehaviour, IReset {
 				int baseAmount = rewards[i].Amount;
 				foreach(RewardBonusContent bonus in bonuses[rewards[i].AssociatedItemId]){
 					int extra = baseAmount * bonus.bonusPercent / 100;
-					if(extra > 0){
-						StoreInventory.GiveItem(rewards[i].AssociatedItemId, extra);
-						rewards[i].Amount += extra;
-						bonusLines.Add(bonus.bonusMsg + " +" + extra);
-					}
+					StoreInventory.GiveItem(rewards[i].AssociatedItemId, extra);
+					rewards[i].Amount += extra;
+					bonusLines.Add(bonus.bonusMsg + " +" + extra);
 				}
 			}
 		}
 		BonusText.text = string.Join("\n", bonusLines.ToArray());
 	}
 
-	void ShowRewards(){
+	protected void ShowRewards(){
+		Singleton<RewardSystem>.Instance.RetrieveRewardBonuses();
 		for(int i = 0; i < rewards.Count; i++){
 			if(rewards[i].Amount > 0){
 				GameObject card = Singleton<GeneralPool>.Instance.getItemFromPool(Tags.GameTags.UI, "RewardCard");
@@ -70,6 +64,5 @@ public class LevelWonMenu : MonoBehaviour, IReset {
 			Singleton<GeneralPool>.Instance.returnItemToPool(rewardCards[i]);
 		}
 		rewardCards.Clear();
-		BonusText.text = string.Empty;
 	}
 }

@@ -1,73 +1,13 @@
 using UnityEngine;
-using System.Collections;
-using System.Collections.Generic;
-using Soomla;
-using Soomla.Store;
 
-public class SM_LevelEndMenu : MonoBehaviour, IReset {
+public class SM_LevelEndMenu : LevelWonMenu {
 
 	public UnityEngine.UI.Text ScoreText;
-	public GameObject RewardsContainer;
-	public UnityEngine.UI.Text BonusText;
 
-	List<VirtualItemReward> rewards;
-	List<GameObject> rewardCards = new List<GameObject>();
-
-	void OnEnable(){
-		RewardSystem.rewardBonusEvent += HandlerewardBonusEvent;
-		StartCoroutine(EndSession());
-	}
-
-	void OnDisable(){
-		RewardSystem.rewardBonusEvent -= HandlerewardBonusEvent;
-	}
-
-	IEnumerator EndSession(){
-		yield return null;
-
+	protected override void GiveRewards(){
 		ScoreText.text = Singleton<SurvivalModeManager>.Instance.GetCurrentSessionScore().ToString();
-
 		rewards = Singleton<SurvivalModeManager>.Instance.GetRewardsForCurrentSession();
 		Singleton<SurvivalModeManager>.Instance.GiveRewardsForCurrentSession();
-		Singleton<RewardSystem>.Instance.RetrieveRewardBonuses();
 		ShowRewards();
-	}
-
-	void HandlerewardBonusEvent(Dictionary<string, List<RewardBonusContent>> bonuses){
-		List<string> bonusLines = new List<string>();
-		for(int i = 0; i < rewards.Count; i++){
-			if(bonuses.ContainsKey(rewards[i].AssociatedItemId)){
-				int baseAmount = rewards[i].Amount;
-				foreach(RewardBonusContent bonus in bonuses[rewards[i].AssociatedItemId]){
-					int extra = baseAmount * bonus.bonusPercent / 100;
-					if(extra > 0){
-						StoreInventory.GiveItem(rewards[i].AssociatedItemId, extra);
-						rewards[i].Amount += extra;
-						bonusLines.Add(bonus.bonusMsg + " +" + extra);
-					}
-				}
-			}
-		}
-		BonusText.text = string.Join("\n", bonusLines.ToArray());
-	}
-
-	void ShowRewards(){
-		for(int i = 0; i < rewards.Count; i++){
-			if(rewards[i].Amount > 0){
-				GameObject card = Singleton<GeneralPool>.Instance.getItemFromPool(Tags.GameTags.UI, "RewardCard");
-				card.transform.SetParent(RewardsContainer.transform);
-				card.transform.localScale = Vector3.one;
-				card.GetComponent<RewardCard>().Initialize(rewards[i]);
-				rewardCards.Add(card);
-			}
-		}
-	}
-
-	public void ResetToDefaults(){
-		for(int i = 0; i < rewardCards.Count; i++){
-			Singleton<GeneralPool>.Instance.returnItemToPool(rewardCards[i]);
-		}
-		rewardCards.Clear();
-		BonusText.text = string.Empty;
 	}
 }
