@@ -6,7 +6,7 @@ public class StoreBuyHelper : MonoBehaviour {
 	public Text PriceText;
 	public Text DescriptionText;
 
-	string itemID;
+	[SerializeField] string itemID;
 
 	public void Initialize(string itemID, string priceText, string description){
 		this.itemID = itemID;

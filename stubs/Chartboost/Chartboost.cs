@@ -47,7 +47,7 @@ namespace ChartboostSDK
 
 		public static bool hasRewardedVideo(CBLocation location)
 		{
-			return rewardedVideos.Contains(location);
+			return rewardedVideos.Contains(location) && Application.internetReachability != NetworkReachability.NotReachable;
 		}
 
 		public static void cacheRewardedVideo(CBLocation location)

@@ -5,6 +5,8 @@ namespace Soomla.Store
 	{
 		// Stand-in only, set by a test's own call: the billing stand-in then approves market purchases.
 		public static bool BillingApproves;
+		// The lifetime products the billing account owns: a restore gives back those the device lacks.
+		internal static readonly System.Collections.Generic.HashSet<string> owned = new System.Collections.Generic.HashSet<string>();
 
 		public static bool Initialize(IStoreAssets storeAssets)
 		{
@@ -16,6 +18,8 @@ namespace Soomla.Store
 		public static void RestoreTransactions()
 		{
 			StoreEvents.OnRestoreTransactionsStarted();
+			foreach (string id in owned)
+				if (StoreInventory.GetItemBalance(id) == 0) StoreInventory.GiveItem(id, 1);
 			StoreEvents.OnRestoreTransactionsFinished(true);
 		}
 	}

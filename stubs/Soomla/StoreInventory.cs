@@ -55,6 +55,7 @@ namespace Soomla.Store
 				return;
 			}
 			GiveItem(itemId, 1);
+			if (pvi is LifetimeVG) SoomlaStore.owned.Add(itemId);
 			StoreEvents.OnMarketPurchase(pvi, "", new Dictionary<string, string>());
 		}
 

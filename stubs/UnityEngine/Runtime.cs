@@ -46,12 +46,16 @@ namespace UnityEngine
 
 	public enum ThreadPriority { Low, BelowNormal, Normal, High }
 
+	public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
+
 	public static class Application
 	{
 		public delegate void LogCallback(string condition, string stackTrace, LogType type);
 		public static LogCallback logMessageReceived;
 		public static ThreadPriority backgroundLoadingPriority { get; set; }
 		public static string version { get { return "1.0"; } }
+		// Settable here (the host's part): with NotReachable the ad stand-ins have no ad to show.
+		public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
 		internal static bool quitRequested;
 
 		static string dataPath = Path.Combine(Path.GetTempPath(), "Norlavia");
