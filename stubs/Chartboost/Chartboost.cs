@@ -1,4 +1,4 @@
-// Stand-in for Chartboost (ChartboostSDK): an ad is ready once cached; a shown ad is watched to its end on a later frame. Only the members Norlavia calls.
+// Stand-in for Chartboost (ChartboostSDK): an ad is ready once cached (and the network is reachable); a shown ad is watched to its end on a later frame. Only the members Norlavia calls.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -25,7 +25,7 @@ namespace ChartboostSDK
 
 		public static bool hasInterstitial(CBLocation location)
 		{
-			return interstitials.Contains(location);
+			return interstitials.Contains(location) && Application.internetReachability != NetworkReachability.NotReachable;
 		}
 
 		public static void cacheInterstitial(CBLocation location)

@@ -1,4 +1,4 @@
-// Stand-in for Soomla Store's SoomlaStore: builds StoreInfo from the game's IStoreAssets; billing answers unpaid unless a test approves.
+// Stand-in for Soomla Store's SoomlaStore: builds StoreInfo from the game's IStoreAssets; billing answers unpaid unless a test approves; a restore gives back the lifetime products it approved.
 namespace Soomla.Store
 {
 	public static class SoomlaStore

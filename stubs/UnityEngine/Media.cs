@@ -173,7 +173,7 @@ namespace UnityEngine.Advertisements
 		static string gameId;
 		public static bool isInitialized { get { return !string.IsNullOrEmpty(gameId); } }
 		public static void Initialize(string id) { gameId = id; }
-		public static bool IsReady() { return isInitialized; }
+		public static bool IsReady() { return IsReady(null); }
 		public static bool IsReady(string placementId) { return isInitialized && Application.internetReachability != NetworkReachability.NotReachable; }
 		public static void Show() { Show(null, null); }
 		public static void Show(string placementId, ShowOptions options)

@@ -138,6 +138,7 @@ public class StoreTests
 		finally { Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork; }
 		Assert.Equal("No video to watch right now, try again later!", Object.FindObjectOfType<PopUpHelper>().InfoText.text);
 		Assert.Equal(0, Balance(StoreAssets.COINS_ITEM_ID));
+		Assert.Empty(Game.Errors);
 	}
 
 	[Fact]
