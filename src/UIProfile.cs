@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Collections;
 using System.Collections.Generic;
 
 public class UIProfile : MonoBehaviour, IReset {
@@ -13,7 +14,13 @@ public class UIProfile : MonoBehaviour, IReset {
 
 	void OnEnable(){
 		GeneralHelperMethods.openQuestsMenu += OpenQuestsTab;
-		OpenStatsTab();
+		SelectTab(false);
+		StartCoroutine(LoadStatsAfterFrame());
+	}
+
+	IEnumerator LoadStatsAfterFrame(){
+		yield return null;	// the pool is still handing this menu out
+		LoadStats();
 	}
 
 	void OnDisable(){
@@ -21,9 +28,16 @@ public class UIProfile : MonoBehaviour, IReset {
 	}
 
 	public void OpenStatsTab(){
-		QuestsTab.SetActive(false);
-		StatsTab.SetActive(true);
+		SelectTab(false);
+		LoadStats();
+	}
 
+	void SelectTab(bool quests){
+		QuestsTab.SetActive(quests);
+		StatsTab.SetActive(!quests);
+	}
+
+	void LoadStats(){
 		UnloadStats();
 		AddStatItem().Initialize("XP Level", Singleton<ProgressionManager>.Instance.CurrLevel.ToString());
 		List<GameStat> stats = Singleton<GameDataManager>.Instance.GetGameStatsList();
@@ -35,8 +49,7 @@ public class UIProfile : MonoBehaviour, IReset {
 	}
 
 	public void OpenQuestsTab(){
-		StatsTab.SetActive(false);
-		QuestsTab.SetActive(true);
+		SelectTab(true);
 		if(questsOpened != null){
 			questsOpened();
 		}
