@@ -275,6 +275,7 @@ public class GameDataManager : Singleton<GameDataManager>, IInitCallBack
 		for (int i = 0; i < planets.Count; i++) {
 			PlanetData pdata = new PlanetData ();
 			pdata.planetID = planets [i].ID;
+			pdata.isUnlocked = planets [i].isDefaultUnlocked;
 			List<NORLAVIA_PlanetStage> stages = planets [i].stages;
 			List<PlanetStageData> sdataList = new List<PlanetStageData> ();
 			for (int j = 0; j < stages.Count; j++) {
