@@ -86,8 +86,9 @@ public class PlanetTests
 		scroller.MoveToNextSlot();
 		scroller.MoveToNextSlot();
 		Game.Run(1);
-		Assert.True(Interactable("Survival-Mode"));
 		scroller.MoveToNextSlot();
+		Game.Run(1);
+		Assert.True(Interactable("Survival-Mode"));
 		scroller.OnBeginDrag(new PointerEventData());
 		Assert.DoesNotContain(Slots(), s => s.GetComponent<Button>().interactable);
 		scroller.OnEndDrag(new PointerEventData { pressPosition = new Vector2(600, 0), position = new Vector2(100, 0) });
