@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
@@ -23,6 +24,8 @@ public static class Game
 	public static void Boot(bool freshSave = true)
 	{
 		PlayerLoop.Reset();
+		// A test that ends while a level is loading leaves its GameManager in LevelLoader's static list of loading objects.
+		((List<GameObject>)typeof(LevelLoader).GetField("loadingObjects", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
 		if (freshSave || DataPath == null) DataPath = Path.Combine(Path.GetTempPath(), "norlavia-test-" + Guid.NewGuid().ToString("N"));
 		Errors.Clear();
 		Logs.Clear();
