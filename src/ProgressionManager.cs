@@ -78,12 +78,12 @@ public class ProgressionManager : Singleton<ProgressionManager> {
 	private void HandlestoreInfoLocalInitComplete ()
 	{
 		xp = StoreInfoLocal.Instance.CurrencyBalances [StoreAssets.XP_ID];
+		currLevel = GetLevelForXP(xp);
 
 		if (xp < 0) {
 			StoreInventory.GiveItem (StoreAssets.XP_ID, Mathf.Abs(xp));
 			xp = 0;
 		}
-		currLevel = GetLevelForXP(xp);
 
 		UpdateDetails ();
 		initialized = true;

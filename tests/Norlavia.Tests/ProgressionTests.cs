@@ -1,0 +1,214 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+using Lvl = Constants.UnitUpgradeLevel;
+
+public class ProgressionTests
+{
+	static GeneralHelperMethods Helper { get { return GameObject.FindObjectOfType<GeneralHelperMethods>(); } }
+	static GameStatistics Stats { get { return Singleton<GameStatistics>.Instance; } }
+	// Reads the info pop-up, then taps its OK.
+	static string PopUpInfo()
+	{
+		var pop = GameObject.Find("PopUpInfo").GetComponent<PopUpHelper>();
+		string text = pop.InfoText.text;
+		pop.Ok();
+		Game.Run(1);
+		return text;
+	}
+
+	// A scene change saves the game (GameManager.OnLevelWasLoaded); then the player restarts the app.
+	static void SaveAndRestart()
+	{
+		Helper.LoadMainMenu();
+		Game.Run(3);
+		Game.Boot(freshSave: false);
+	}
+
+	[Fact]
+	public void XPLevelsUpWithSkillPointsNotificationMenuAndUnlockMessage()
+	{
+		Game.Boot();
+		var pm = Singleton<ProgressionManager>.Instance;
+		Helper.GiveXP(500);
+		Game.Run(0.5f);
+		Assert.Equal(3, pm.CurrLevel);
+		Assert.Equal(2, pm.GetSkillPointBalance());
+		Assert.Equal(175, pm.CurrLevelXP);
+		Assert.Equal(400, pm.NextLevelXP);
+		Assert.Equal(3, Stats.GetStatValue(GameStatistics.HIGHEST_XP_LEVEL));
+		var note = GameObject.FindObjectOfType<LevelUpNotification>();
+		Assert.Equal("Level 3", note.LevelText.text);
+		Assert.Contains("Weapon Upgrade", note.UnlocksText.text);
+		note.ShowLevelUpDetails();
+		var menu = GameObject.FindObjectOfType<LevelUpMenu>();
+		var cards = menu.UnlocksContainer.GetComponentsInChildren<RewardCard>().Select(c => c.AmountText.text).ToList();
+		Assert.Contains("Weapon Upgrade", cards);
+		Assert.Contains("Skill Point", cards);
+		Game.Run(4);
+		Assert.Equal("Unlocked Weapon Upgrade Level 2", GameObject.FindObjectOfType<UIInfoNotification>().infoText.text);
+		Game.Run(2);
+		Assert.NotNull(GameObject.Find("WeaponUpgradeTutorial"));
+		Assert.Empty(Game.Errors);
+	}
+
+	[Fact]
+	public void NegativeXPIsToppedUpAtStartAndAZeroChangeIsIgnored()
+	{
+		Game.Boot();
+		PlayerPrefs.SetInt("soomla.balance.xp_currency", -40);
+		PlayerPrefs.Save();
+		Game.Boot(freshSave: false);
+		Assert.Equal(0, Soomla.Store.StoreInventory.GetItemBalance("xp_currency"));
+		Assert.Equal(1, Singleton<ProgressionManager>.Instance.CurrLevel);
+		Helper.GiveXP(0);
+		Game.Run(0.5f);
+		Assert.Null(GameObject.FindObjectOfType<LevelUpNotification>());
+		Assert.Empty(Game.Errors);
+	}
+
+	[Fact]
+	public void UnlocksPerLevelIgnoreADuplicateId()
+	{
+		Game.Boot();
+		var pm = Singleton<ProgressionManager>.Instance;
+		pm.RegisterUnlock("x", "X", 3);
+		pm.RegisterUnlock("x", "Y", 3);
+		var unlocks = pm.GetUnlocksDictionary(3);
+		Assert.Equal("X", unlocks["x"]);
+		Assert.Equal("Weapon Upgrade", unlocks["upg_two"]);
+		Assert.Equal("Laser Emitter", unlocks["Laser Emitter"]);
+		Assert.Equal("Skill Point", unlocks["skill_point"]);
+		Assert.Equal("Weapon Upgrade", pm.GetUnlocksDictionary(12)["upg_five"]);
+	}
+
+	// The store's Weapons tab: a weapon item whose details show the upgrade chain (prefab is the store's; built here).
+	static UnitSelectMenuItem WeaponItem(string unit)
+	{
+		var g = new GameObject(unit);
+		g.SetActive(false);
+		var item = g.AddComponent<UnitSelectMenuItem>();
+		item.type = UnitSelectMenuItem.ItemType.NormalUnitItem;
+		item.background = g;
+		item.CurrentUPGLevelIcon = g.AddComponent<Image>();
+		g.AddComponent<Button>();
+		item.SelectIndicator = new GameObject();
+		g.SetActive(true);
+		return item;
+	}
+
+	static UpgradeChainItem ChainItem(Lvl level)
+	{
+		var c = new GameObject().AddComponent<UpgradeChainItem>();
+		c.level = level;
+		c.BuyButton = c.gameObject.AddComponent<Button>();
+		c.OwnedIndicator = new GameObject();
+		c.LockIndicator = new GameObject();
+		return c;
+	}
+
+	// A placed unit's parts that read the tier (the unit prefabs and placing them are the battle's; built here).
+	static GameObject PlaceUnit(string name)
+	{
+		var u = new GameObject(name);
+		u.SetActive(false);
+		u.AddComponent<DefenseSystem>();
+		u.AddComponent<UnitParameters>();
+		var up = u.AddComponent<UpgradableUnit>();
+		up.CurrLevelIcon = new GameObject();
+		up.CurrLevelIcon.AddComponent<SpriteRenderer>();
+		GameObject[] looks = new GameObject[3];
+		for (int i = 0; i < 3; i++)
+		{
+			looks[i] = new GameObject();
+			var sight = looks[i].AddComponent<RangeSightSystem>();
+			sight.DUnit = u;
+			sight.RangeEdgeObject = new GameObject();
+		}
+		up.DefaultLevelObject = looks[0]; up.VisualUpgrade1Object = looks[1]; up.VisualUpgrade2Object = looks[2];
+		u.SetActive(true);
+		return u;
+	}
+
+	[Fact]
+	public void WeaponTierIsBoughtWithASkillPointSavedAndScalesTheNextUnit()
+	{
+		Game.Boot();
+		var item = WeaponItem("Turret");
+		var two = ChainItem(Lvl.two);
+		var three = ChainItem(Lvl.three);
+		item.GetDescription();
+		Assert.True(two.LockIndicator.activeSelf);
+		two.BuyUpgrade();
+		Assert.Equal("Unlocks at XP Level 3", PopUpInfo());
+		Helper.GiveXP(500);
+		two.BuyUpgrade();
+		Assert.Equal("UpgradeLevel_two", item.CurrentUPGLevelIcon.sprite.name);
+		Assert.True(two.OwnedIndicator.activeSelf);
+		Assert.True(three.LockIndicator.activeSelf);
+		three.BuyUpgrade();
+		Assert.Equal("Unlocks at XP Level 6", PopUpInfo());
+		Assert.Equal(1, Singleton<ProgressionManager>.Instance.GetSkillPointBalance());
+		Assert.Equal(1, Stats.GetStatValue(GameStatistics.WEAPON_UPGRADE_COUNT));
+
+		SaveAndRestart();
+		Assert.Equal(Lvl.two, Singleton<GameDataManager>.Instance.GetUnitUpgradeLevel("Turret"));
+		Assert.Equal(Lvl.one, Singleton<GameDataManager>.Instance.GetUnitUpgradeLevel("NoSuchUnit"));
+		var unit = PlaceUnit("Turret");
+		Assert.Equal(230, unit.GetComponent<DefenseSystem>().MaxHealth); // 200 + 15 % for tier two
+		Assert.True(unit.GetComponent<UpgradableUnit>().DefaultLevelObject.activeSelf);
+		Assert.Empty(Game.Errors);
+	}
+
+	[Fact]
+	public void StatsIgnoreUnknownIdsKeepMaxAndMinAndSurviveARestart()
+	{
+		Game.Boot();
+		Stats.LogIncreasingStat(GameStatistics.KILLED_ENEMIES, 2);
+		Stats.LogIncreasingStat("BOGUS", 1);
+		Stats.LogMaxStat(GameStatistics.ONE_SHOT_SCAN_AMOUNT_MAX, 50);
+		Stats.LogMaxStat(GameStatistics.ONE_SHOT_SCAN_AMOUNT_MAX, 20);
+		Stats.LogMinStat(GameStatistics.BEST_CAPTURE_PLANET_TIME, 120);
+		SaveAndRestart();
+		Assert.Equal(2, Stats.GetStatValue(GameStatistics.KILLED_ENEMIES));
+		Assert.Equal(50, Stats.GetStatValue(GameStatistics.ONE_SHOT_SCAN_AMOUNT_MAX));
+		Assert.Equal(99, Stats.GetStatValue(GameStatistics.BEST_CAPTURE_PLANET_TIME));
+		Assert.Null(Stats.GetGameStat("BOGUS"));
+		Assert.True(Stats.GetStatValue(GameStatistics.TOTAL_PLAY_TIME) > 0);
+		Assert.Empty(Game.Errors);
+	}
+
+	[Fact]
+	public void AchievementIsSentOnceRefreshAsksFirstAndResetClears()
+	{
+		var sent = new List<string>();
+		Action<GP_AchievementResult> record = r => sent.Add(r.achievementId);
+		GooglePlayManager.ActionAchievementUpdated += record;
+		try
+		{
+			Game.Boot();
+			Stats.LogIncreasingStat(GameStatistics.METEOR_STRIKES_CALLED, 1);
+			SaveAndRestart();
+			Stats.LogIncreasingStat(GameStatistics.METEOR_STRIKES_CALLED, 1);
+			Assert.Equal(new[] { "YOUR_ACHIEVEMENT_ID_10" }, sent);
+
+			Helper.RefreshAchievements();
+			GameObject.Find("PopUpConfirm").GetComponent<PopUpHelper>().Cancel();
+			Game.Run(1);
+			Assert.Single(sent);
+			Helper.RefreshAchievements();
+			GameObject.Find("PopUpConfirm").GetComponent<PopUpHelper>().Confirm();
+			Game.Run(1);
+			Assert.Equal(2, sent.Count);
+
+			Helper.ResetAchievements();
+			Stats.LogIncreasingStat(GameStatistics.METEOR_STRIKES_CALLED, 1);
+			Assert.Equal(3, sent.Count(id => id == "YOUR_ACHIEVEMENT_ID_10"));
+			Assert.Empty(Game.Errors);
+		}
+		finally { GooglePlayManager.ActionAchievementUpdated -= record; }
+	}
+}
