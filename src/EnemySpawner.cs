@@ -255,6 +255,7 @@ public class EnemySpawner : MonoBehaviour {
 
 
         enemyLevelsQueue.Enqueue(sessionEnemyLevel);
+        EnemiesAvailableToSpawn++;
         canSpawn = true;
 
         return value;
@@ -263,6 +264,7 @@ public class EnemySpawner : MonoBehaviour {
     public void RegisterMothership(string motherShipID)
     {
         mothership_ID = motherShipID;
+        EnemiesAvailableToSpawn++;
         canSpawn = true;
         isMotherShip = true;
     }

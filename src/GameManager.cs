@@ -339,6 +339,7 @@ public class GameManager : Singleton<GameManager>,IInitCallBack
         {
             levelFailed(endInfoText);
         }
+        levelEnded = true;
     }
 
     public void StartSpawningEnemiesEvent()

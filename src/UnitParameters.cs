@@ -18,9 +18,6 @@ public class UnitParameters : MonoBehaviour
 
 	Coroutine firing;
 
-	public float Health { get { return health; } }
-	public float Damage { get { return currentDamage; } }
-	public float RateOfFire { get { return currentRateOfFire; } }
 	public float Range { get { return range; } }
 	public float RadiusRange { get { return radiusRange; } }
 

@@ -1,0 +1,263 @@
+using System;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+using Xunit;
+
+public class BattleTests
+{
+	static GameManager GM { get { return Singleton<GameManager>.Instance; } }
+	static ResourceManager RM { get { return Singleton<ResourceManager>.Instance; } }
+	static int Stat(string id) { return Singleton<GameStatistics>.Instance.GetStatValue(id); }
+	static PointerEventData At(GameObject go) { return new PointerEventData { position = Camera.main.WorldToScreenPoint(go.transform.position) }; }
+	static GUIPodScript Pod(string name) { return GameObject.Find(name).GetComponent<GUIPodScript>(); }
+	static GUIPodScript PodOf(GameObject enemy) { return Pod("WeaponPod" + enemy.transform.parent.name.Substring(4)); }
+	static UIUnitSlot Slot(string unit)
+	{
+		GameObject module = GameObject.Find(unit + "Slot");
+		return module != null ? module.GetComponent<UIUnitSlot>() : GameObject.Find("LevelUI").GetComponentsInChildren<UIUnitSlot>().First(s => s.UnitName == unit);
+	}
+
+	// Boots, then loads the level as SurvivalModeSelect.LoadGame or StageMenu + PlanetPlayMenu.PlayButtonClick do.
+	static UnitSelectMenu Load(GameManager.GameType type, string stageId, DifficultyLevel.name difficulty)
+	{
+		Game.Boot();
+		CurrentGame.currentGameType = type;
+		CurrentGame.currentPlanet = MyUniverse.Planets.Hestia;
+		CurrentGame.currentStage = stageId == null ? null : Singleton<PlanetSystemDetails>.Instance.GetPlanetStage(stageId);
+		CurrentGame.currentStageProps = stageId == null ? null : CurrentGame.currentStage.stageProperties.Find(p => p.difficulty == difficulty);
+		CurrentGame.currentDifficultyChosen = difficulty;
+		Singleton<LevelLoader>.Instance.LoadLevel(Constants.GameLevels.Scene_Main_Level, true);
+		Assert.True(Game.RunUntil(() => GameObject.Find("UnitSelectMenu") != null && GameObject.Find("Items").transform.childCount == 14));
+		return GameObject.FindObjectOfType<UnitSelectMenu>();
+	}
+
+	static UnitSelectMenu PlayStage() { return Load(GameManager.GameType.Normal, "HestiaS1", DifficultyLevel.name.Hard); }
+
+	static void Pick(UnitSelectMenu menu, params string[] weapons)
+	{
+		foreach (string w in weapons) menu.transform.Find("Items/" + w).GetComponent<UnitSelectMenuItem>().OnPointerClick(null);
+	}
+
+	static void Defend()
+	{
+		UnitSelectMenu menu = PlayStage();
+		Pick(menu, "Turret", "Rocket Launcher");
+		menu.LetTheGameBegin();
+	}
+
+	// Presses a slot, drags out of it and lets go over a pod.
+	static void Drag(UIUnitSlot slot, GUIPodScript pod)
+	{
+		PointerEventData e = At(pod.gameObject);
+		slot.OnPointerDown(e);
+		slot.OnPointerExit(e);
+		pod.OnPointerEnter(e);
+		slot.OnPointerUp(e);
+	}
+
+	static void Tap(UIUnitSlot slot)
+	{
+		PointerEventData e = At(slot.gameObject);
+		slot.OnPointerDown(e);
+		slot.OnPointerUp(e);
+		slot.OnPointerClick(e);
+	}
+
+	[Fact]
+	public void PlaysAStageFromThePlayButtonToItsWin()
+	{
+		Defend();
+		Drag(Slot("PowerModule"), Pod("ModulePod1"));
+		Drag(Slot("CrystalModule"), Pod("ModulePod2"));
+		ResourceProductionUnit[] modules = { Pod("ModulePod1").placedUnit.GetComponent<ResourceProductionUnit>(), Pod("ModulePod2").placedUnit.GetComponent<ResourceProductionUnit>() };
+		UIUnitSlot[] weapons = { Slot("Turret"), Slot("Rocket Launcher") };
+		Enemy mothership = null;
+		bool won = false, turned = false, shieldGone = false, fullWhileShielded = true;
+		SpawnManager.LevelWon onWon = () => won = true;
+		SpawnManager.levelWon += onWon;
+		try
+		{
+			Game.RunUntil(() =>
+			{
+				foreach (ResourceProductionUnit m in modules) m.OnPointerClick(null);
+				foreach (GameObject enemy in SpawnManager.CurrentAliveEnemies.Where(e => e.transform.position.y < 4).ToArray())
+					foreach (UIUnitSlot s in weapons) if (!PodOf(enemy).isOccupied) Drag(s, PodOf(enemy));
+				if (mothership == null) mothership = SpawnManager.CurrentAliveEnemies.Select(e => e.GetComponent<Enemy>()).FirstOrDefault(e => e.isMotherShip);
+				else if (mothership.gameObject.activeSelf)
+				{
+					shieldGone |= !mothership.isShield;
+					fullWhileShielded &= shieldGone || mothership.Defense.Health == 150;
+					turned |= Enumerable.Range(1, 5).Any(i => Pod("WeaponPod" + i).placedUnit != null && Pod("WeaponPod" + i).placedUnit.transform.up.x != 0);
+				}
+				return won || GM.isLevelEnded;
+			}, 300);
+		}
+		finally { SpawnManager.levelWon -= onWon; }
+		Assert.True(won);
+		Assert.Equal(10, Stat("STAT_KILLED_ENEMIES"));
+		Assert.True(shieldGone && fullWhileShielded);
+		Assert.True(turned);
+		Assert.Empty(Game.Errors);
+	}
+
+	[Fact]
+	public void SetsUpTheLevelForAStageAndForSurvival()
+	{
+		UnitSelectMenu menu = PlayStage();
+		LevelUI ui = GameObject.FindObjectOfType<LevelUI>();
+		Assert.Equal(new[] { "Lane1", "Lane2", "Lane3", "Lane4", "Lane5" }, GM.constants.Lanes.Select(l => l.name));
+		Assert.Equal(ui.WorldUICanvas.transform, GameObject.Find("Level_Default").transform.parent);
+		Assert.Null(GameObject.Find("Level_Default").GetComponent<RawImage>().texture);
+		Assert.Equal("250", ui.crystalText.text);
+		Assert.Equal(2, ui.SlotsLeft.transform.childCount + ui.SlotsRight.transform.childCount);
+		Assert.Equal(4, ui.ProgressSlider.maxValue);
+		Assert.Equal("2 Remaining", menu.UnitsAvailableCount.text);
+
+		menu = Load(GameManager.GameType.Survival, null, DifficultyLevel.name.Normal);
+		ui = GameObject.FindObjectOfType<LevelUI>();
+		Assert.NotNull(GameObject.Find("SurvivalNormal"));
+		Assert.Equal(200, RM.CP);
+		Assert.Equal(4, ui.SlotsLeft.transform.childCount + ui.SlotsRight.transform.childCount);
+		Assert.True(ui.sm_ScoreObj.activeSelf && !ui.ProgressSliderObj.activeSelf);
+		Assert.Equal("Survival: Normal", menu.StageName.text);
+		Assert.Empty(Game.Errors);
+	}
+
+	[Fact]
+	public void PicksTheLoadoutAndDefendWaitsForEverySlot()
+	{
+		UnitSelectMenu menu = PlayStage();
+		Pick(menu, "Tesla Destroyer", "Turret");
+		Assert.Equal("1 Remaining", menu.UnitsAvailableCount.text);
+		Assert.False(menu.GameStartButton.interactable);
+		Pick(menu, "Rocket Launcher");
+		Assert.Equal("Defend!", menu.UnitsAvailableCount.text);
+		Assert.True(menu.GameStartButton.interactable);
+		Slot("Rocket Launcher").CancelButton.OnPointerClick(null);
+		Assert.Equal("1 Remaining", menu.UnitsAvailableCount.text);
+		Assert.False(menu.GameStartButton.interactable);
+		Pick(menu, "Rocket Launcher");
+		menu.LetTheGameBegin();
+		Assert.Null(GameObject.Find("UnitSelectMenu"));
+		UIUnitSlot rocket = Slot("Rocket Launcher");
+		Assert.True(rocket.slot.GetComponent<Button>().interactable);
+		Assert.Equal("75", rocket.crystalsReqText.text);
+		Assert.True(Game.RunUntil(() => SpawnManager.CurrentAliveEnemies.Count > 0));
+		Assert.Empty(Game.Errors);
+	}
+
+	[Fact]
+	public void PlacesUnitsOnlyIntoFreePodsOfTheirTypeAndAtTheirCost()
+	{
+		Defend();
+		UIUnitSlot turret = Slot("Turret");
+		GUIPodScript pod = Pod("WeaponPod3");
+		Drag(turret, Pod("ModulePod1"));
+		Assert.False(Pod("ModulePod1").isOccupied);
+		Tap(turret);
+		GameObject.FindObjectOfType<UITouchListener>().OnPointerClick(new PointerEventData { position = new Vector2(640, 700) });
+		Assert.Null(GM.constants.currentSelectedUnitObject);
+		Assert.Equal(250, RM.CP);
+		Tap(turret);
+		pod.OnPointerEnter(At(pod.gameObject));
+		pod.OnClick();
+		Assert.Equal("Turret", pod.placedUnit.name);
+		Assert.Equal(new[] { 200, 225 }, new[] { RM.CP, RM.PP });
+		Assert.False(turret.slot.GetComponent<Button>().interactable);
+		Drag(Slot("Rocket Launcher"), pod);
+		Assert.Equal("Turret", pod.placedUnit.name);
+		Drag(Slot("Rocket Launcher"), Pod("WeaponPod2"));
+		Drag(Slot("PowerModule"), Pod("ModulePod1"));
+		Game.Run(5.5f);
+		Drag(Slot("PowerModule"), Pod("ModulePod2"));
+		Assert.Equal(25, RM.CP);
+		Game.Run(5);
+		Assert.False(turret.slot.GetComponent<Button>().interactable);
+		Assert.Equal(Color.red, turret.crystalsReqText.color);
+		turret.OnPointerDown(At(pod.gameObject));
+		Assert.Null(GM.constants.currentSelectedUnitObject);
+		Assert.Empty(Game.Errors);
+	}
+
+	[Fact]
+	public void ModulesProduceCrystalsAndPowerThatATapCollects()
+	{
+		Defend();
+		Assert.Equal("25", GameObject.Find("CrystalModuleSlot").GetComponent<UIModuleSlot>().ProdValueText.text);
+		Drag(Slot("CrystalModule"), Pod("ModulePod1"));
+		Drag(Slot("PowerModule"), Pod("ModulePod2"));
+		Assert.Equal(new[] { 200, 200 }, new[] { RM.CP, RM.PP });
+		Game.Run(21);
+		Pod("ModulePod1").placedUnit.GetComponent<ResourceProductionUnit>().OnPointerClick(null);
+		Pod("ModulePod2").placedUnit.GetComponent<ResourceProductionUnit>().OnPointerEnter(null);
+		Assert.Equal(new[] { 275, 275 }, new[] { RM.CP, RM.PP });
+		Game.Run(1);
+		Assert.Equal("275", GameObject.FindObjectOfType<LevelUI>().crystalText.text);
+		Assert.Empty(Game.Errors);
+	}
+
+	[Fact]
+	public void WavesComeDownTheLanesAndAnEnemyAtThePlanetFailsTheLevel()
+	{
+		Defend();
+		Assert.True(Game.RunUntil(() => SpawnManager.CurrentAliveEnemies.Count > 0));
+		Assert.Equal("Enemy Spaceships Approaching!", GameObject.Find("FXTextIndication").GetComponent<TextMesh>().text);
+		Assert.True(Game.RunUntil(() => SpawnManager.CurrentAliveEnemies.Count >= 3));
+		Assert.Equal(3, SpawnManager.CurrentAliveEnemies.Take(3).Select(e => e.transform.parent.name).Distinct().Count());
+		GameObject first = SpawnManager.CurrentAliveEnemies[0];
+		float y = first.transform.position.y;
+		Game.Run(1);
+		Assert.True(first.transform.position.y < y);
+		Assert.True(Game.RunUntil(() => GM.isLevelEnded, 60));
+		int alive = SpawnManager.CurrentAliveEnemies.Count;
+		Game.Run(20);
+		Assert.Equal(alive, SpawnManager.CurrentAliveEnemies.Count);
+		Assert.All(SpawnManager.CurrentAliveEnemies, e => Assert.Equal(Vector2.zero, e.GetComponent<Rigidbody2D>().velocity));
+	}
+
+	[Fact]
+	public void AFailedObjectiveEndsTheLevelSoNoMoreEnemiesCome()
+	{
+		Defend();
+		GM.LevelFailedEvent("Stage Objective: Lose no more than 1 weapons - Failed!");
+		Assert.True(GM.isLevelEnded);
+		Game.Run(20);
+		Assert.Empty(SpawnManager.CurrentAliveEnemies);
+	}
+
+	[Fact]
+	public void AWeaponSeesEnemiesUpItsLaneAndShootsThemDown()
+	{
+		Defend();
+		GUIPodScript pod = Pod("WeaponPod3");
+		Drag(Slot("Turret"), pod);
+		DefenseUnit turret = pod.placedUnit.GetComponent<DefenseUnit>();
+		Assert.Equal(new Vector3(0, 96, 0), turret.RangeEdge.transform.position);
+		GameObject enemy = null;
+		Assert.True(Game.RunUntil(() => (enemy = SpawnManager.CurrentAliveEnemies.FirstOrDefault(e => e.transform.parent.name == "Lane3")) != null, 60));
+		Game.Run(0.6f);
+		Assert.True(turret.enemyInSight);
+		Assert.True(Game.RunUntil(() => !enemy.activeSelf));
+		Assert.Equal(1, Stat("STAT_KILLED_ENEMIES"));
+		Assert.Equal(turret.gameObject, pod.placedUnit);
+		Assert.Empty(Game.Errors);
+	}
+
+	[Fact]
+	public void AnEnemyCrashingIntoAWeaponDestroysBothAndFreesThePod()
+	{
+		Defend();
+		GameObject enemy = null;
+		Assert.True(Game.RunUntil(() => (enemy = SpawnManager.CurrentAliveEnemies.FirstOrDefault(e => e.transform.position.y < -2.3f)) != null, 60));
+		GUIPodScript pod = PodOf(enemy);
+		Drag(Slot("Turret"), pod);
+		Game.Run(0.5f);
+		Assert.False(enemy.activeSelf);
+		Assert.False(pod.isOccupied);
+		Assert.Equal(5, GM.GetPodAvailCountForPodType(GUIPodScript.PodType.WeaponPod));
+		Assert.Equal(new[] { 1, 1 }, new[] { Stat("STAT_KILLED_ENEMIES"), Stat("STAT_LOST_WEAPONS") });
+		Assert.Empty(Game.Errors);
+	}
+}
