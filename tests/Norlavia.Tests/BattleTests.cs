@@ -65,6 +65,7 @@ public class BattleTests
 		slot.OnPointerClick(e);
 	}
 
+	// Jobs 37-45 together: Play, loadout, modules, weapons placed where enemies come, the shielded mothership, the win.
 	[Fact]
 	public void PlaysAStageFromThePlayButtonToItsWin()
 	{
@@ -83,7 +84,7 @@ public class BattleTests
 			{
 				foreach (ResourceProductionUnit m in modules) m.OnPointerClick(null);
 				foreach (GameObject enemy in SpawnManager.CurrentAliveEnemies.Where(e => e.transform.position.y < 4).ToArray())
-					foreach (UIUnitSlot s in weapons) if (!PodOf(enemy).isOccupied) Drag(s, PodOf(enemy));
+					foreach (UIUnitSlot s in weapons) if (enemy.activeSelf && !PodOf(enemy).isOccupied) Drag(s, PodOf(enemy));
 				if (mothership == null) mothership = SpawnManager.CurrentAliveEnemies.Select(e => e.GetComponent<Enemy>()).FirstOrDefault(e => e.isMotherShip);
 				else if (mothership.gameObject.activeSelf)
 				{
@@ -102,6 +103,7 @@ public class BattleTests
 		Assert.Empty(Game.Errors);
 	}
 
+	// Job 37.
 	[Fact]
 	public void SetsUpTheLevelForAStageAndForSurvival()
 	{
@@ -125,6 +127,7 @@ public class BattleTests
 		Assert.Empty(Game.Errors);
 	}
 
+	// Job 38: a locked weapon assigns nothing; Defend waits for every slot; Cancel gives a weapon back.
 	[Fact]
 	public void PicksTheLoadoutAndDefendWaitsForEverySlot()
 	{
@@ -148,6 +151,7 @@ public class BattleTests
 		Assert.Empty(Game.Errors);
 	}
 
+	// Job 39: wrong pod type, empty space and an occupied pod give the unit back; an unaffordable slot stays disabled.
 	[Fact]
 	public void PlacesUnitsOnlyIntoFreePodsOfTheirTypeAndAtTheirCost()
 	{
@@ -181,6 +185,7 @@ public class BattleTests
 		Assert.Empty(Game.Errors);
 	}
 
+	// Job 40.
 	[Fact]
 	public void ModulesProduceCrystalsAndPowerThatATapCollects()
 	{
@@ -198,6 +203,7 @@ public class BattleTests
 		Assert.Empty(Game.Errors);
 	}
 
+	// Jobs 41 and 42: a fixed wave of 3 on 3 lanes; the first enemy at the planet fails the level and stops the rest.
 	[Fact]
 	public void WavesComeDownTheLanesAndAnEnemyAtThePlanetFailsTheLevel()
 	{
@@ -217,6 +223,7 @@ public class BattleTests
 		Assert.All(SpawnManager.CurrentAliveEnemies, e => Assert.Equal(Vector2.zero, e.GetComponent<Rigidbody2D>().velocity));
 	}
 
+	// Job 41: no spawns once an objective has failed the level (GameManager.ProcessObjectiveFailed's call).
 	[Fact]
 	public void AFailedObjectiveEndsTheLevelSoNoMoreEnemiesCome()
 	{
@@ -227,6 +234,7 @@ public class BattleTests
 		Assert.Empty(SpawnManager.CurrentAliveEnemies);
 	}
 
+	// Job 43.
 	[Fact]
 	public void AWeaponSeesEnemiesUpItsLaneAndShootsThemDown()
 	{
@@ -245,6 +253,7 @@ public class BattleTests
 		Assert.Empty(Game.Errors);
 	}
 
+	// Job 45: crash damage kills both; the unit's death frees its pod.
 	[Fact]
 	public void AnEnemyCrashingIntoAWeaponDestroysBothAndFreesThePod()
 	{
