@@ -432,7 +432,7 @@ public class GeneralHelperMethods : MonoBehaviour {
 		public void LoadTestLevel(){
 			CurrentGame.currentSystemID = "Alpha-R24";
 			CurrentGame.currentPlanet = MyUniverse.Planets.Eudora;
-			CurrentGame.currentStage = Singleton<PlanetSystemDetails>.Instance.GetPlanetStage ("EudoraS1", 0);
+			CurrentGame.currentStage = Singleton<PlanetSystemDetails>.Instance.GetPlanetStage ("Eudora", 0);
 			CurrentGame.currentStageProps = CurrentGame.currentStage.stageProperties.Find (s => s.difficulty == DifficultyLevel.name.Normal);
 			CurrentGame.currentDifficultyChosen = CurrentGame.currentStageProps.difficulty;
 			LoadMainLevel ();

@@ -10,10 +10,10 @@ public class BattleTests
 	static GameManager GM { get { return Singleton<GameManager>.Instance; } }
 	static ResourceManager RM { get { return Singleton<ResourceManager>.Instance; } }
 	static int Stat(string id) { return Singleton<GameStatistics>.Instance.GetStatValue(id); }
-	static PointerEventData At(GameObject go) { return new PointerEventData { position = Camera.main.WorldToScreenPoint(go.transform.position) }; }
-	static GUIPodScript Pod(string name) { return GameObject.Find(name).GetComponent<GUIPodScript>(); }
+	internal static PointerEventData At(GameObject go) { return new PointerEventData { position = Camera.main.WorldToScreenPoint(go.transform.position) }; }
+	internal static GUIPodScript Pod(string name) { return GameObject.Find(name).GetComponent<GUIPodScript>(); }
 	static GUIPodScript PodOf(GameObject enemy) { return Pod("WeaponPod" + enemy.transform.parent.name.Substring(4)); }
-	static UIUnitSlot Slot(string unit)
+	internal static UIUnitSlot Slot(string unit)
 	{
 		GameObject module = GameObject.Find(unit + "Slot");
 		return module != null ? module.GetComponent<UIUnitSlot>() : GameObject.Find("LevelUI").GetComponentsInChildren<UIUnitSlot>().First(s => s.UnitName == unit);
@@ -33,9 +33,9 @@ public class BattleTests
 		return GameObject.FindObjectOfType<UnitSelectMenu>();
 	}
 
-	static UnitSelectMenu PlayStage() { return Load(GameManager.GameType.Normal, "HestiaS1", DifficultyLevel.name.Hard); }
+	internal static UnitSelectMenu PlayStage() { return Load(GameManager.GameType.Normal, "HestiaS1", DifficultyLevel.name.Hard); }
 
-	static void Pick(UnitSelectMenu menu, params string[] weapons)
+	internal static void Pick(UnitSelectMenu menu, params string[] weapons)
 	{
 		foreach (string w in weapons) menu.transform.Find("Items/" + w).GetComponent<UnitSelectMenuItem>().OnPointerClick(null);
 	}
@@ -48,7 +48,7 @@ public class BattleTests
 	}
 
 	// Presses a slot, drags out of it and lets go over a pod.
-	static void Drag(UIUnitSlot slot, GUIPodScript pod)
+	internal static void Drag(UIUnitSlot slot, GUIPodScript pod)
 	{
 		PointerEventData e = At(pod.gameObject);
 		slot.OnPointerDown(e);

@@ -26,7 +26,7 @@ public class PlanetTests
 
 	static void Tap(Component c) { c.GetComponent<Button>().onClick.Invoke(); }
 
-	static PlanetUI OpenPlanet(string id)
+	internal static PlanetUI OpenPlanet(string id)
 	{
 		CurrentGame.currentSystemID = "Alpha-R24";
 		Load(Constants.GameLevels.Scene_Planetary_System);
@@ -35,7 +35,7 @@ public class PlanetTests
 		return GameObject.FindObjectOfType<PlanetUI>();
 	}
 
-	static StageMenu Menu(string stageName)
+	internal static StageMenu Menu(string stageName)
 	{
 		return GameObject.FindObjectOfType<PlanetUI>().GetComponentsInChildren<StageMenu>().First(m => m.Heading.text.Contains(stageName));
 	}

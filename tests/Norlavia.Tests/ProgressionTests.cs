@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using UnityEngine.UI;
 using Xunit;
 using Lvl = Constants.UnitUpgradeLevel;
 
@@ -85,81 +84,36 @@ public class ProgressionTests
 		Assert.Equal("Weapon Upgrade", pm.GetUnlocksDictionary(12)["upg_five"]);
 	}
 
-	// The store's Weapons tab: a weapon item whose details show the upgrade chain (prefab is the store's; built here).
-	static UnitSelectMenuItem WeaponItem(string unit)
-	{
-		var g = new GameObject(unit);
-		g.SetActive(false);
-		var item = g.AddComponent<UnitSelectMenuItem>();
-		item.type = UnitSelectMenuItem.ItemType.NormalUnitItem;
-		item.background = g;
-		item.CurrentUPGLevelIcon = g.AddComponent<Image>();
-		g.AddComponent<Button>();
-		item.SelectIndicator = new GameObject();
-		g.SetActive(true);
-		return item;
-	}
-
-	static UpgradeChainItem ChainItem(Lvl level)
-	{
-		var c = new GameObject().AddComponent<UpgradeChainItem>();
-		c.level = level;
-		c.BuyButton = c.gameObject.AddComponent<Button>();
-		c.OwnedIndicator = new GameObject();
-		c.LockIndicator = new GameObject();
-		return c;
-	}
-
-	// A placed unit's parts that read the tier (the unit prefabs and placing them are the battle's; built here).
-	static GameObject PlaceUnit(string name)
-	{
-		var u = new GameObject(name);
-		u.SetActive(false);
-		u.AddComponent<DefenseSystem>();
-		u.AddComponent<UnitParameters>();
-		var up = u.AddComponent<UpgradableUnit>();
-		up.CurrLevelIcon = new GameObject();
-		up.CurrLevelIcon.AddComponent<SpriteRenderer>();
-		GameObject[] looks = new GameObject[3];
-		for (int i = 0; i < 3; i++)
-		{
-			looks[i] = new GameObject();
-			var sight = looks[i].AddComponent<RangeSightSystem>();
-			sight.DUnit = u;
-			sight.RangeEdgeObject = new GameObject();
-		}
-		up.DefaultLevelObject = looks[0]; up.VisualUpgrade1Object = looks[1]; up.VisualUpgrade2Object = looks[2];
-		u.SetActive(true);
-		return u;
-	}
-
+	// Job 57: the unit select menu's unit details hold the upgrade chain; the tier bought scales the unit placed next.
 	[Fact]
 	public void WeaponTierIsBoughtWithASkillPointSavedAndScalesTheNextUnit()
 	{
-		Game.Boot();
-		var item = WeaponItem("Turret");
-		var two = ChainItem(Lvl.two);
-		var three = ChainItem(Lvl.three);
-		item.GetDescription();
+		UnitSelectMenu menu = BattleTests.PlayStage();
+		PlayerPrefs.SetInt("WeaponUpgradeTutorial", 1);
+		UpgradeChainItem two = menu.transform.Find("UpgradeChain/two").GetComponent<UpgradeChainItem>();
+		UpgradeChainItem three = menu.transform.Find("UpgradeChain/three").GetComponent<UpgradeChainItem>();
 		Assert.True(two.LockIndicator.activeSelf);
 		two.BuyUpgrade();
 		Assert.Equal("Unlocks at XP Level 3", PopUpInfo());
 		Helper.GiveXP(500);
+		BattleTests.Pick(menu, "Turret");
 		two.BuyUpgrade();
-		Assert.Equal("UpgradeLevel_two", item.CurrentUPGLevelIcon.sprite.name);
-		Assert.True(two.OwnedIndicator.activeSelf);
-		Assert.True(three.LockIndicator.activeSelf);
+		Assert.Equal("UpgradeLevel_two", menu.transform.Find("Items/Turret").GetComponent<UnitSelectMenuItem>().CurrentUPGLevelIcon.sprite.name);
+		Assert.True(two.OwnedIndicator.activeSelf && three.LockIndicator.activeSelf);
 		three.BuyUpgrade();
 		Assert.Equal("Unlocks at XP Level 6", PopUpInfo());
 		Assert.Equal(1, Singleton<ProgressionManager>.Instance.GetSkillPointBalance());
 		Assert.Equal(1, Stats.GetStatValue(GameStatistics.WEAPON_UPGRADE_COUNT));
 
+		BattleTests.Pick(menu, "Rocket Launcher");
+		menu.LetTheGameBegin();
+		GUIPodScript pod = BattleTests.Pod("WeaponPod3");
+		BattleTests.Drag(BattleTests.Slot("Turret"), pod);
+		Assert.Equal(230, pod.placedUnit.GetComponent<DefenseSystem>().MaxHealth); // 200 + 15 % for tier two
+		Assert.True(pod.placedUnit.GetComponent<UpgradableUnit>().DefaultLevelObject.activeSelf);
 		SaveAndRestart();
 		Assert.Equal(Lvl.two, Singleton<GameDataManager>.Instance.GetUnitUpgradeLevel("Turret"));
 		Assert.Equal(Lvl.one, Singleton<GameDataManager>.Instance.GetUnitUpgradeLevel("NoSuchUnit"));
-		var unit = PlaceUnit("Turret");
-		Assert.Equal(230, unit.GetComponent<DefenseSystem>().MaxHealth); // 200 + 15 % for tier two
-		Assert.True(unit.GetComponent<UpgradableUnit>().DefaultLevelObject.activeSelf);
 		Assert.Empty(Game.Errors);
 	}
 
