@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Collections;
 using System.Collections.Generic;
 using Soomla;
 using Soomla.Store;
@@ -13,6 +14,12 @@ public class LevelWonMenu : MonoBehaviour, IReset {
 
 	void OnEnable(){
 		RewardSystem.rewardBonusEvent += HandlerewardBonusEvent;
+		StartCoroutine(GiveRewardsWhenShown());
+	}
+
+	// A frame later: the rewards take cards and notifications from the pool, which is still handing out this menu.
+	IEnumerator GiveRewardsWhenShown(){
+		yield return null;
 		GiveRewards();
 	}
 
