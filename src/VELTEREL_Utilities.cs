@@ -28,7 +28,8 @@ public static class VELTEREL_Utilities
 
 	public static Vector2 GetScreenPosForObject(GameObject go)
 	{
-		if (go.transform is RectTransform)
+		Canvas canvas = go.GetComponentInParent<Canvas>();
+		if (go.transform is RectTransform && (canvas == null || canvas.renderMode != RenderMode.WorldSpace))
 		{
 			return go.transform.position;
 		}

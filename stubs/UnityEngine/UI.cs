@@ -13,7 +13,12 @@ namespace UnityEngine
 		public bool blocksRaycasts = true;
 	}
 
-	public class Canvas : Behaviour { }
+	public enum RenderMode { ScreenSpaceOverlay, ScreenSpaceCamera, WorldSpace }
+
+	public class Canvas : Behaviour
+	{
+		public RenderMode renderMode;
+	}
 
 	public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
 	public enum HorizontalWrapMode { Wrap, Overflow }
