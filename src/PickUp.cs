@@ -10,14 +10,10 @@ public class PickUp : MonoBehaviour, IPointerClickHandler
 	public ResourceManager.ResourceType typeOfPickup;
 
 	int amount;
-	bool canTap;
-	bool collectOnExpiry;
 
 	public void Initialize(int amount, int lifeTime, Vector3 pos, bool canTap, bool collectOnExpiry)
 	{
 		this.amount = amount;
-		this.canTap = canTap;
-		this.collectOnExpiry = collectOnExpiry;
 		transform.position = pos;
 
 		if (pickupDropped != null)
@@ -30,33 +26,18 @@ public class PickUp : MonoBehaviour, IPointerClickHandler
 
 	public void OnPointerClick(PointerEventData data)
 	{
-		if (canTap)
-		{
-			Collect();
-		}
+		Collect();
 	}
 
 	IEnumerator Expire(int lifeTime)
 	{
 		yield return new WaitForSeconds(lifeTime);
-		if (collectOnExpiry)
-		{
-			Collect();
-		}
-		else
-		{
-			Taken();
-		}
+		Collect();
 	}
 
 	void Collect()
 	{
 		Singleton<ResourceManager>.Instance.AddResource(typeOfPickup, amount);
-		Taken();
-	}
-
-	void Taken()
-	{
 		if (pickupTaken != null)
 		{
 			pickupTaken(gameObject);

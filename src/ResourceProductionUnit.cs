@@ -75,15 +75,6 @@ public class ResourceProductionUnit : MonoBehaviour, IInitialize, IReset, IPoint
 		}
 	}
 
-	public void SellModule()
-	{
-		if (informSellOfModule != null)
-		{
-			informSellOfModule(gameObject);
-		}
-		Singleton<GeneralPool>.Instance.returnItemToPool(gameObject);
-	}
-
 	public void ResetToDefaults()
 	{
 		if (production != null)

@@ -52,11 +52,7 @@ public class VELTEREL_ObjectivesManager : Singleton<VELTEREL_ObjectivesManager>,
 	void DefineObjectives()
 	{
 		CreateObjective("MaxWeaponsLost", GameStatistics.LOST_WEAPONS, VELTEREL_Objective.ObjectiveCriteria.AtMost, "Lose no more than {0} weapons");
-		CreateObjective("MaxWeaponsBuilt", GameStatistics.WEAPON_BUILD_COUNT, VELTEREL_Objective.ObjectiveCriteria.AtMost, "Build no more than {0} weapons");
-		CreateObjective("MaxModulesBuilt", GameStatistics.MODULE_BUILD_COUNT, VELTEREL_Objective.ObjectiveCriteria.AtMost, "Build no more than {0} modules");
-		CreateObjective("MaxMeteorStrikes", GameStatistics.METEOR_STRIKES_CALLED, VELTEREL_Objective.ObjectiveCriteria.AtMost, "Call no more than {0} meteor strikes");
 		CreateObjective("MinCrystalsCollected", GameStatistics.CRYSTALS_COLLECTED, VELTEREL_Objective.ObjectiveCriteria.AtLeast, "Collect at least {0} crystals");
-		CreateObjective("MinPowerCollected", GameStatistics.POWER_COLLECTED, VELTEREL_Objective.ObjectiveCriteria.AtLeast, "Harness at least {0} power");
 	}
 
 	void CreateObjective(string id, string statID, VELTEREL_Objective.ObjectiveCriteria criteria, string displayString)
