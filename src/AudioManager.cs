@@ -52,8 +52,8 @@ public class AudioManager : Singleton<AudioManager>, IInitCallBack
         float musicVol  = PlayerPrefs.GetFloat("MusicVolume", 0.00f);
         float sfxVol    = PlayerPrefs.GetFloat("SFXVolume", 0.00f);
 
-        masterMixer.SetFloat("musicVol" , musicVol);
-        masterMixer.SetFloat("sfxVol"   , sfxVol);
+        masterMixer.SetFloat("musicVol" , musicVol == -25f ? -80f : musicVol);
+        masterMixer.SetFloat("sfxVol"   , sfxVol == -25f ? -80f : sfxVol);
 
         int masterAudioToggle = PlayerPrefs.GetInt("MasterAudioToggle", 1);
         if (masterAudioToggle == 1)

@@ -70,7 +70,7 @@ public class ProgressionManager : Singleton<ProgressionManager> {
 	{
 		GameObject UIlevel = GeneralPool.Instance.getItemFromPool(GameTags.UI,"LevelUpMenu");
 		if (UIlevel != null) {
-			UIlevel.GetComponent<LevelUpMenu>().Initialize(currLevel,UnlocksDict);
+			UIlevel.GetComponent<LevelUpMenu>().Initialize(newLevel,UnlocksDict);
 			}
 		
 	}
@@ -78,12 +78,12 @@ public class ProgressionManager : Singleton<ProgressionManager> {
 	private void HandlestoreInfoLocalInitComplete ()
 	{
 		xp = StoreInfoLocal.Instance.CurrencyBalances [StoreAssets.XP_ID];
-		currLevel = GetLevelForXP(xp);
 
 		if (xp < 0) {
 			StoreInventory.GiveItem (StoreAssets.XP_ID, Mathf.Abs(xp));
 			xp = 0;
 		}
+		currLevel = GetLevelForXP(xp);
 
 		UpdateDetails ();
 		initialized = true;

@@ -10,7 +10,7 @@ public class UIRewardedVideo : MonoBehaviour, IReset {
 	public GameObject ConfirmButton;
 	public GameObject OKButton;
 
-	string infoTAG = "<color=yellow>Bonus:</color> Watch a short video and earn extra";
+	string infoTAG = "<color=yellow>Bonus:</color> Watch a short video and earn extra ";
 	string rewardTAG = " coins?";
 	string noAdsFound = "No ads found!\nCheck again later";
 

@@ -12,7 +12,6 @@ namespace ChartboostSDK
 		const int DashboardReward = 1;
 
 		public static event Action<CBLocation> didDisplayInterstitial;
-		public static event Action<CBLocation> didDismissInterstitial;
 		public static event Action<CBLocation> didCloseInterstitial;
 		public static event Action<CBLocation> didDisplayRewardedVideo;
 		public static event Action<CBLocation, int> didCompleteRewardedVideo;
@@ -40,7 +39,6 @@ namespace ChartboostSDK
 			didDisplayInterstitial?.Invoke(location);
 			Later(() =>
 			{
-				didDismissInterstitial?.Invoke(location);
 				didCloseInterstitial?.Invoke(location);
 			});
 		}

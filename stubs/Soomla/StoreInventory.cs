@@ -16,11 +16,8 @@ namespace Soomla.Store
 		{
 			VirtualItem item = StoreInfo.GetItemByItemId(itemId);
 			VirtualCurrencyPack currencyPack = item as VirtualCurrencyPack;
-			SingleUsePackVG goodPack = item as SingleUsePackVG;
 			if (currencyPack != null)
 				ChangeBalance(currencyPack.CurrencyItemId, (long)currencyPack.CurrencyAmount * amount);
-			else if (goodPack != null)
-				ChangeBalance(goodPack.GoodItemId, (long)goodPack.GoodAmount * amount);
 			else
 				ChangeBalance(itemId, amount);
 		}

@@ -1,5 +1,4 @@
-// Stand-in for Soomla Store's domain classes (entities, currencies, goods, packs, categories) with the real constructors; only the members Norlavia uses.
-using System.Collections.Generic;
+// Stand-in for Soomla Store's domain classes (entities, currencies, goods, packs) with the real constructors; only the members Norlavia uses.
 
 namespace Soomla.Store
 {
@@ -78,41 +77,8 @@ namespace Soomla.Store
 		}
 	}
 
-	public class EquippableVG : LifetimeVG
-	{
-		public enum EquippingModel { LOCAL, CATEGORY, GLOBAL }
+	// Named by the game's event handlers only: the catalogue holds no equippable or upgrade goods.
+	public class EquippableVG { }
 
-		public EquippableVG(EquippingModel equippingModel, string name, string description, string itemId, PurchaseType purchaseType)
-			: base(name, description, itemId, purchaseType)
-		{
-		}
-	}
-
-	public class UpgradeVG : LifetimeVG
-	{
-		public UpgradeVG(string goodItemId, string nextItemId, string prevItemId, string name, string description, string itemId, PurchaseType purchaseType)
-			: base(name, description, itemId, purchaseType)
-		{
-		}
-	}
-
-	public class SingleUsePackVG : VirtualGood
-	{
-		public string GoodItemId;
-		public int GoodAmount;
-
-		public SingleUsePackVG(string goodItemId, int amount, string name, string description, string itemId, PurchaseType purchaseType)
-			: base(name, description, itemId, purchaseType)
-		{
-			GoodItemId = goodItemId;
-			GoodAmount = amount;
-		}
-	}
-
-	public class VirtualCategory
-	{
-		public VirtualCategory(string name, List<string> goodItemIds)
-		{
-		}
-	}
+	public class UpgradeVG { }
 }

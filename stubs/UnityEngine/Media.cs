@@ -1,4 +1,4 @@
-// Stand-in for Unity's rendering, particles, animation and audio: nothing is drawn or heard; components keep their
+// Stand-in for Unity's rendering, particles, animation and audio, and for Unity Ads: nothing is drawn or heard; components keep their
 // values and the polled flags (ParticleSystem.isPlaying, AudioSource.isPlaying) turn false when the effect or clip ends.
 using System.Collections.Generic;
 using UnityEngine.Audio;
@@ -93,9 +93,7 @@ namespace UnityEngine
 		readonly Dictionary<string, bool> bools = new Dictionary<string, bool>();
 		readonly HashSet<string> triggers = new HashSet<string>();
 		public void SetBool(string name, bool value) { bools[name] = value; }
-		public bool GetBool(string name) { bool v; return bools.TryGetValue(name, out v) && v; }
 		public void SetTrigger(string name) { triggers.Add(name); }
-		public void ResetTrigger(string name) { triggers.Remove(name); }
 	}
 
 	public class AudioClip : Object
@@ -171,7 +169,7 @@ namespace UnityEngine.Advertisements
 	public static class Advertisement
 	{
 		static string gameId;
-		public static bool isInitialized { get { return !string.IsNullOrEmpty(gameId); } }
+		static bool isInitialized { get { return !string.IsNullOrEmpty(gameId); } }
 		public static void Initialize(string id) { gameId = id; }
 		public static bool IsReady() { return IsReady(null); }
 		public static bool IsReady(string placementId) { return isInitialized && Application.internetReachability != NetworkReachability.NotReachable; }

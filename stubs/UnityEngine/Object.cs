@@ -15,7 +15,6 @@ namespace UnityEngine
 		string objName = "";
 
 		public virtual string name { get { return objName; } set { objName = value; } }
-		public int GetInstanceID() { return instanceId; }
 
 		static bool IsNull(Object o) { return ReferenceEquals(o, null) || o.destroyed; }
 
@@ -243,7 +242,6 @@ namespace UnityEngine
 		{
 			Engine.invokes.Add(new Engine.PendingInvoke { owner = this, method = methodName, time = Time.time + time });
 		}
-		public void CancelInvoke() { Engine.invokes.RemoveAll(i => i.owner == (object)this); }
 		public static void print(object message) { Debug.Log(message); }
 	}
 
@@ -311,8 +309,6 @@ namespace UnityEngine
 			Vector3 d = worldPosition - position;
 			if (d.magnitude > 1e-6f) rotation = Quaternion.LookRotation(d);
 		}
-		public void Rotate(Vector3 eulers) { m_LocalRotation = m_LocalRotation * Quaternion.Euler(eulers); }
-		public void Translate(Vector3 translation) { position = position + translation; }
 
 		public void SetParent(Transform p) { SetParent(p, true); }
 		public void SetParent(Transform p, bool worldPositionStays)

@@ -53,7 +53,6 @@ namespace UnityEngine
 		public delegate void LogCallback(string condition, string stackTrace, LogType type);
 		public static LogCallback logMessageReceived;
 		public static ThreadPriority backgroundLoadingPriority { get; set; }
-		public static string version { get { return "1.0"; } }
 		// Settable here (the host's part): with NotReachable the ad stand-ins have no ad to show.
 		public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
 		internal static bool quitRequested;

@@ -32,7 +32,6 @@ namespace UnityEngine.Events
 	{
 		readonly List<UnityAction> listeners = new List<UnityAction>();
 		public void AddListener(UnityAction call) { listeners.Add(call); }
-		public void RemoveListener(UnityAction call) { listeners.Remove(call); }
 		public void RemoveAllListeners() { listeners.Clear(); }
 		public void Invoke() { foreach (UnityAction a in listeners.ToArray()) a(); }
 	}
@@ -52,7 +51,6 @@ namespace UnityEngine.EventSystems
 		public Vector2 pressPosition { get; set; }
 		public Vector2 delta { get; set; }
 		public RaycastResult pointerCurrentRaycast { get; set; }
-		public GameObject pointerPress { get; set; }
 	}
 
 	public interface IEventSystemHandler { }
@@ -139,6 +137,5 @@ namespace UnityEngine.UI
 
 	public class CanvasScaler : MonoBehaviour
 	{
-		public Vector2 referenceResolution = new Vector2(1280, 720);
 	}
 }

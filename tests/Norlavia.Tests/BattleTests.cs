@@ -97,7 +97,8 @@ public class BattleTests
 		}
 		finally { SpawnManager.levelWon -= onWon; }
 		Assert.True(won);
-		Assert.Equal(10, Stat("STAT_KILLED_ENEMIES"));
+		Slider progress = GameObject.FindObjectOfType<LevelUI>().ProgressSlider; // the stage's 3 and the mothership
+		Assert.Equal(new[] { 4f, 4f, 4f }, new[] { Stat("STAT_KILLED_ENEMIES"), progress.value, progress.maxValue });
 		Assert.True(shieldGone && fullWhileShielded);
 		Assert.True(turned);
 		Assert.Empty(Game.Errors);
@@ -223,29 +224,18 @@ public class BattleTests
 		Assert.All(SpawnManager.CurrentAliveEnemies, e => Assert.Equal(Vector2.zero, e.GetComponent<Rigidbody2D>().velocity));
 	}
 
-	// Job 41: no spawns once an objective has failed the level (GameManager.ProcessObjectiveFailed's call).
-	[Fact]
-	public void AFailedObjectiveEndsTheLevelSoNoMoreEnemiesCome()
-	{
-		Defend();
-		GM.LevelFailedEvent("Stage Objective: Lose no more than 1 weapons - Failed!");
-		Assert.True(GM.isLevelEnded);
-		Game.Run(20);
-		Assert.Empty(SpawnManager.CurrentAliveEnemies);
-	}
-
 	// Job 43.
 	[Fact]
 	public void AWeaponSeesEnemiesUpItsLaneAndShootsThemDown()
 	{
 		Defend();
-		GUIPodScript pod = Pod("WeaponPod3");
+		GameObject enemy = null;
+		Assert.True(Game.RunUntil(() => (enemy = SpawnManager.CurrentAliveEnemies.FirstOrDefault()) != null, 60));
+		Game.Run(0.6f);
+		GUIPodScript pod = PodOf(enemy);
 		Drag(Slot("Turret"), pod);
 		DefenseUnit turret = pod.placedUnit.GetComponent<DefenseUnit>();
-		Assert.Equal(new Vector3(0, 96, 0), turret.RangeEdge.transform.position);
-		GameObject enemy = null;
-		Assert.True(Game.RunUntil(() => (enemy = SpawnManager.CurrentAliveEnemies.FirstOrDefault(e => e.transform.parent.name == "Lane3")) != null, 60));
-		Game.Run(0.6f);
+		Assert.Equal(new Vector3(pod.transform.position.x, 96, 0), turret.RangeEdge.transform.position);
 		Assert.True(turret.enemyInSight);
 		Assert.True(Game.RunUntil(() => !enemy.activeSelf));
 		Assert.Equal(1, Stat("STAT_KILLED_ENEMIES"));

@@ -77,15 +77,15 @@ public class BootTests
 	{
 		Game.Boot();
 		GeneralPool pool = Singleton<GeneralPool>.Instance;
-		GameObject popUp = pool.getItemFromPool("UI", "PopUpInfo");
+		GameObject popUp = pool.getItemFromPool("UI", "LevelUpMenu");
 		Assert.True(popUp.activeInHierarchy);
-		Assert.Null(pool.getItemFromPool("UI", "PopUpInfo"));
+		Assert.Null(pool.getItemFromPool("UI", "LevelUpMenu"));
 		pool.returnItemToPool(popUp);
 		pool.returnItemToPool(popUp);
 		Game.Run(1);
 		Assert.False(popUp.activeSelf);
-		Assert.Same(popUp, pool.getItemFromPool("UI", "PopUpInfo"));
-		Assert.Null(pool.getItemFromPool("Nope", "PopUpInfo"));
+		Assert.Same(popUp, pool.getItemFromPool("UI", "LevelUpMenu"));
+		Assert.Null(pool.getItemFromPool("Nope", "LevelUpMenu"));
 		Assert.Null(pool.getItemFromPool("UI", "Nope"));
 		Assert.Contains("Tag Name does not exist", Game.Logs);
 		Assert.Contains("Item Name does not exist", Game.Logs);

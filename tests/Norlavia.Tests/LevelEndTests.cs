@@ -200,6 +200,8 @@ public class LevelEndTests
 		Place("Rocket Launcher", Pod("WeaponPod2"));
 		TapPod(Pod("WeaponPod2")).Sell();
 		Assert.True(GM.isLevelEnded);
+		Game.Run(20);
+		Assert.Empty(SpawnManager.CurrentAliveEnemies);
 		Assert.True(Game.RunUntil(() => Shown<LevelFailedMenu>() != null));
 		Assert.Equal("Stage Objective: Lose no more than 1 weapons - Failed!", Shown<LevelFailedMenu>().LevelFailedInfoText.text);
 		Assert.Empty(Game.Errors);

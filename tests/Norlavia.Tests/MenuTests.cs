@@ -142,9 +142,9 @@ public class MenuTests
 		Game.Boot(false);
 		float music, master;
 		Singleton<AudioManager>.Instance.masterMixer.GetFloat("musicVol", out music);
+		Singleton<AudioManager>.Instance.masterMixer.GetFloat("sfxVol", out sfx);
 		Singleton<AudioManager>.Instance.masterMixer.GetFloat("masterVol", out master);
-		Assert.Equal(-10f, music);
-		Assert.Equal(-80f, master);
+		Assert.Equal(new[] { -10f, -80f, -80f }, new[] { music, sfx, master });
 		Buttons.OpenSettingsMenu();
 		Assert.False(Shown<UISettings>("UISettings").soundToggle.isOn);
 		Assert.Empty(Game.Errors);

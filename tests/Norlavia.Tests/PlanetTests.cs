@@ -134,6 +134,8 @@ public class PlanetTests
 		Vector3 a = planets[0].transform.position, b = planets[1].transform.position;
 		float gap = (Mathf.Atan2(b.z, b.x) - Mathf.Atan2(a.z, a.x)) * Mathf.Rad2Deg;
 		Assert.InRange((gap + 360) % 360, 79.9f, 140.1f);
+		GameObject.Find("PlanetSystemUI").GetComponent<PlanetSystemUI>().BackButton();
+		Assert.True(Game.RunUntil(() => Game.Scene == "Scene_Main_Menu", 30));
 		Assert.Empty(Game.Errors);
 	}
 

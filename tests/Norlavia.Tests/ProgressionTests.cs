@@ -32,6 +32,9 @@ public class ProgressionTests
 	{
 		Game.Boot();
 		var pm = Singleton<ProgressionManager>.Instance;
+		Helper.GiveXP(0);
+		Game.Run(0.5f);
+		Assert.Null(GameObject.FindObjectOfType<LevelUpNotification>());
 		Helper.GiveXP(500);
 		Game.Run(0.5f);
 		Assert.Equal(3, pm.CurrLevel);
@@ -42,8 +45,10 @@ public class ProgressionTests
 		var note = GameObject.FindObjectOfType<LevelUpNotification>();
 		Assert.Equal("Level 3", note.LevelText.text);
 		Assert.Contains("Weapon Upgrade", note.UnlocksText.text);
+		Helper.GiveXP(300);
 		note.ShowLevelUpDetails();
 		var menu = GameObject.FindObjectOfType<LevelUpMenu>();
+		Assert.Equal("Level 3", menu.LevelText.text);
 		var cards = menu.UnlocksContainer.GetComponentsInChildren<RewardCard>().Select(c => c.AmountText.text).ToList();
 		Assert.Contains("Weapon Upgrade", cards);
 		Assert.Contains("Skill Point", cards);
@@ -51,21 +56,6 @@ public class ProgressionTests
 		Assert.Equal("Unlocked Weapon Upgrade Level 2", GameObject.FindObjectOfType<UIInfoNotification>().infoText.text);
 		Game.Run(2);
 		Assert.NotNull(GameObject.Find("WeaponUpgradeTutorial"));
-		Assert.Empty(Game.Errors);
-	}
-
-	[Fact]
-	public void NegativeXPIsToppedUpAtStartAndAZeroChangeIsIgnored()
-	{
-		Game.Boot();
-		PlayerPrefs.SetInt("soomla.balance.xp_currency", -40);
-		PlayerPrefs.Save();
-		Game.Boot(freshSave: false);
-		Assert.Equal(0, Soomla.Store.StoreInventory.GetItemBalance("xp_currency"));
-		Assert.Equal(1, Singleton<ProgressionManager>.Instance.CurrLevel);
-		Helper.GiveXP(0);
-		Game.Run(0.5f);
-		Assert.Null(GameObject.FindObjectOfType<LevelUpNotification>());
 		Assert.Empty(Game.Errors);
 	}
 

@@ -51,6 +51,7 @@ public class StoreTests
 		StoreBuyHelper item = content.GetComponentsInChildren<StoreBuyHelper>().Single(h => h.DescriptionText.text == description);
 		Assert.Equal("50", item.PriceText.text);
 		item.Buy();
+		item.Buy();
 		Assert.Equal("Not enough coins!", Object.FindObjectOfType<PopUpHelper>().InfoText.text);
 		Assert.Equal(0, Balance(StoreAssets.DOUBLE_DAMAGE_ID));
 
@@ -111,6 +112,7 @@ public class StoreTests
 		Game.Boot();
 		Menu.GetFreeCoins(50);
 		UIRewardedVideo menu = Object.FindObjectOfType<UIRewardedVideo>();
+		Assert.EndsWith("earn extra 50 coins?", menu.InfoText.text);
 		menu.ShowRewardedVideo();
 		menu.ShowRewardedVideo();
 		Game.Run(0.5f);

@@ -84,6 +84,7 @@ public class SurvivalTests
 		Assert.True(Game.RunUntil(() => Game.Scene == "Scene_SurvivalMode_Select"));
 		Game.Run(1);
 		SurvivalModeSelect select = GameObject.FindObjectOfType<SurvivalModeSelect>();
+		Assert.Equal("Choose Difficulty", select.DifficultyText.text);
 		SurvivalDifficultySlot hard = Difficulty("Hard");
 		Assert.Equal(new[] { "+15%", "+15%", "6" }, new[] { hard.XPBonus.text, hard.CoinBonus.text, hard.XPLevelReq.text });
 		Assert.True(hard.LockObject.activeSelf && !Difficulty("Normal").LockObject.activeSelf);

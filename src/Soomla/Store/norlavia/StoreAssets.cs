@@ -35,11 +35,6 @@ namespace Soomla.Store.norlavia
 
 		public static VirtualCurrency SKILL_POINT = new VirtualCurrency("Skill Point", "Spent on weapon upgrades", SKILL_POINT_ID);
 
-		public int GetVersion()
-		{
-			return 1;
-		}
-
 		public VirtualCurrency[] GetCurrencies()
 		{
 			return new VirtualCurrency[] {
@@ -71,11 +66,6 @@ namespace Soomla.Store.norlavia
 				new VirtualCurrencyPack("1000 Coins", "A pack of 1000 coins", "coins_pack_1000", 1000, COINS_ITEM_ID, new PurchaseWithMarket("coins_pack_1000", 0.99)),
 				new VirtualCurrencyPack("5000 Coins", "A pack of 5000 coins", "coins_pack_5000", 5000, COINS_ITEM_ID, new PurchaseWithMarket("coins_pack_5000", 3.99))
 			};
-		}
-
-		public VirtualCategory[] GetCategories()
-		{
-			return new VirtualCategory[] {};
 		}
 	}
 }
