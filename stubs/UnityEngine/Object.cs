@@ -335,6 +335,7 @@ namespace UnityEngine
 			bool nowActive = go.activeInHierarchy;
 			if (!wasActive && nowActive) Engine.Activate(go);
 			else if (wasActive && !nowActive) Engine.Deactivate(go);
+			if (p != null) foreach (MonoBehaviour mb in p.go.GetComponents<MonoBehaviour>()) Engine.Send(mb, "OnTransformChildrenChanged");
 		}
 	}
 

@@ -131,10 +131,30 @@ namespace UnityEngine.UI
 		public bool isOn;
 	}
 
-	public class ScrollRect : MonoBehaviour
+	// Moves its content by the drag, horizontally only (the one scroll rect dragged scrolls sideways).
+	public class ScrollRect : MonoBehaviour, IDragHandler
 	{
+		public RectTransform content;
 		public float verticalNormalizedPosition { get; set; }
 		public float horizontalNormalizedPosition { get; set; }
+		public void OnDrag(PointerEventData eventData) { content.anchoredPosition += new Vector2(eventData.delta.x, 0); }
+	}
+
+	// Places its active RectTransform children left to right, spacing apart, as they are added.
+	public class HorizontalLayoutGroup : MonoBehaviour
+	{
+		public float spacing;
+
+		void OnTransformChildrenChanged()
+		{
+			float x = 0;
+			foreach (Transform c in transform)
+				if (c is RectTransform r && c.gameObject.activeSelf)
+				{
+					r.anchoredPosition = new Vector2(x + r.sizeDelta.x / 2, 0);
+					x += r.sizeDelta.x + spacing;
+				}
+		}
 	}
 
 	public class CanvasScaler : MonoBehaviour
