@@ -64,34 +64,52 @@ public class PlanetTests
 		StoreInventory.GiveItem(StoreAssets.COINS_ITEM_ID, coins);
 	}
 
-	static bool Interactable(string name) { return Slot(name).GetComponent<Button>().interactable; }
+	// The locked slot stands at the scroller's x, scaled 1, its neighbours smaller, and only its button is enabled.
+	static void AssertLockedOn(string name)
+	{
+		PlanetarySlot[] slots = Slots();
+		int i = Array.FindIndex(slots, s => s.SystemNameText.text == name);
+		Assert.Equal(new[] { name }, slots.Where(s => s.GetComponent<Button>().interactable).Select(s => s.SystemNameText.text));
+		Assert.Equal(GameObject.FindObjectOfType<PlanetarySlotScroller>().transform.position.x, slots[i].transform.position.x, 1);
+		Assert.Equal(1, slots[i].transform.localScale.x, 3);
+		foreach (PlanetarySlot n in slots.Where((s, j) => Math.Abs(j - i) == 1)) Assert.InRange(n.transform.localScale.x, 0.7f, 0.9f);
+	}
 
 	[Fact]
 	public void BrowsesThePlanetarySystems()
 	{
 		Game.Boot();
 		CurrentGame.psystemSelectPrompt = 1;
-		Load(Constants.GameLevels.Scene_Planetary_System_Select);
-		PlanetarySlotScroller scroller = GameObject.FindObjectOfType<PlanetarySlotScroller>();
+		GameObject.FindObjectOfType<GeneralHelperMethods>().LoadPlanetarySystemSelect();
+		Assert.True(Game.RunUntil(() => Game.Scene == "Scene_Planetary_System_Select"));
+		Game.Run(1);
 		Assert.Equal(new[] { "Alpha-R24", "Beta-X9", "Gamma-P7", "Survival-Mode" }, Slots().Select(s => s.SystemNameText.text));
-		Assert.True(Interactable("Beta-X9"));
-		Assert.False(Interactable("Alpha-R24"));
+		AssertLockedOn("Beta-X9");
 
+		PlanetarySlotScroller scroller = GameObject.FindObjectOfType<PlanetarySlotScroller>();
+		scroller.MoveToNextSlot();
 		scroller.MoveToNextSlot();
 		scroller.MoveToNextSlot();
 		Game.Run(1);
-		scroller.MoveToNextSlot();
-		Game.Run(1);
-		Assert.True(Interactable("Survival-Mode"));
-		scroller.OnBeginDrag(new PointerEventData());
-		Assert.DoesNotContain(Slots(), s => s.GetComponent<Button>().interactable);
-		scroller.OnEndDrag(new PointerEventData { pressPosition = new Vector2(600, 0), position = new Vector2(100, 0) });
-		Game.Run(1);
-		Assert.Equal(new[] { "Survival-Mode" }, Slots().Where(s => s.GetComponent<Button>().interactable).Select(s => s.SystemNameText.text));
-
+		AssertLockedOn("Survival-Mode");
+		scroller.MoveToPreviousSlot();
 		scroller.MoveToPreviousSlot();
 		Game.Run(1);
-		Assert.True(Interactable("Gamma-P7"));
+		AssertLockedOn("Beta-X9");
+
+		// A drag of about one slot's width to the left, its handlers called as the event system would.
+		GameObject g = scroller.gameObject;
+		PointerEventData drag = new PointerEventData { pressPosition = new Vector2(700, 360), position = new Vector2(600, 360), delta = new Vector2(-100, 0) };
+		foreach (IBeginDragHandler h in g.GetComponents<IBeginDragHandler>()) h.OnBeginDrag(drag);
+		Assert.DoesNotContain(Slots(), s => s.GetComponent<Button>().interactable);
+		foreach (IDragHandler h in g.GetComponents<IDragHandler>()) h.OnDrag(drag);
+		Game.Run(0.1f);
+		foreach (IEndDragHandler h in g.GetComponents<IEndDragHandler>()) h.OnEndDrag(drag);
+		Game.Run(1);
+		AssertLockedOn("Gamma-P7");
+
+		GameObject.Find("GeneralHelperMethods").GetComponent<GeneralHelperMethods>().LoadMainMenu();
+		Assert.True(Game.RunUntil(() => Game.Scene == "Scene_Main_Menu"));
 		Assert.Empty(Game.Errors);
 	}
 
