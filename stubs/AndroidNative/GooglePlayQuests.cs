@@ -1,4 +1,4 @@
-// Stand-in for Stan's Assets' GooglePlayQuests: with no server there are no quests, so loading gives an empty list on a later frame; only the members Norlavia uses.
+// Stand-in for Stan's Assets' GooglePlayQuests: with no server the quests are those a caller holds; loading answers them on a later frame while connected, and fails with none while not; only the members Norlavia uses.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -8,7 +8,14 @@ public class GooglePlayQuests : SA.Common.Pattern.Singleton<GooglePlayQuests>
 {
 	public event Action<GooglePlayResult> OnQuestsLoaded;
 
+	readonly List<GP_Quest> held = new List<GP_Quest>();
 	readonly List<GP_Quest> quests = new List<GP_Quest>();
+
+	// Stand-in only: the quests the player's account holds.
+	public void Hold(params GP_Quest[] given)
+	{
+		held.AddRange(given);
+	}
 
 	public void LoadQuests(GP_QuestSortOrder sortOrder)
 	{
@@ -18,7 +25,10 @@ public class GooglePlayQuests : SA.Common.Pattern.Singleton<GooglePlayQuests>
 	IEnumerator QuestsLoaded()
 	{
 		yield return null;
-		OnQuestsLoaded?.Invoke(new GooglePlayResult(GooglePlayConnection.State == GPConnectionState.STATE_CONNECTED));
+		bool connected = GooglePlayConnection.State == GPConnectionState.STATE_CONNECTED;
+		quests.Clear();
+		if (connected) quests.AddRange(held);
+		OnQuestsLoaded?.Invoke(new GooglePlayResult(connected));
 	}
 
 	public List<GP_Quest> GetQuests()
@@ -43,6 +53,7 @@ public enum GP_QuestState
 {
 	STATE_UPCOMING,
 	STATE_OPEN,
+	STATE_COMPLETED,
 	STATE_ACCEPTED
 }
 

@@ -1,4 +1,4 @@
-// Stand-in for Soomla Store's SoomlaStore: builds StoreInfo from the game's IStoreAssets; billing answers unpaid unless a test approves; a restore gives back the lifetime products it approved.
+// Stand-in for Soomla Store's SoomlaStore: builds StoreInfo from the game's IStoreAssets; billing answers unpaid unless a test approves; a restore gives back the lifetime products it approved and a test may refund one.
 namespace Soomla.Store
 {
 	public static class SoomlaStore
@@ -21,6 +21,12 @@ namespace Soomla.Store
 			foreach (string id in owned)
 				if (StoreInventory.GetItemBalance(id) == 0) StoreInventory.GiveItem(id, 1);
 			StoreEvents.OnRestoreTransactionsFinished(true);
+		}
+
+		// Stand-in only, a test's own call: the billing account refunds a product it owns.
+		public static void Refund(string itemId)
+		{
+			if (owned.Remove(itemId)) StoreEvents.OnMarketRefund((PurchasableVirtualItem)StoreInfo.GetItemByItemId(itemId));
 		}
 	}
 }

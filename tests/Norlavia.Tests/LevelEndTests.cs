@@ -40,7 +40,7 @@ public class LevelEndTests
 		menu.LetTheGameBegin();
 	}
 
-	static void PlayHestia(DifficultyLevel.name difficulty = DifficultyLevel.name.Normal)
+	internal static void PlayHestia(DifficultyLevel.name difficulty = DifficultyLevel.name.Normal)
 	{
 		Load(GameManager.GameType.Normal, MyUniverse.Planets.Hestia, "HestiaS1", difficulty);
 		Defend("Turret", "Rocket Launcher");
@@ -247,7 +247,7 @@ public class LevelEndTests
 	}
 
 	// Plays on until done: a meteor strike each time enemies are on the lanes and the button is ready.
-	static void StrikeUntil(Func<bool> done)
+	internal static void StrikeUntil(Func<bool> done)
 	{
 		StoreInventory.GiveItem(StoreAssets.METEOR_STRIKE_ID, 30);
 		Button button = Shown<LevelUI>().MeteorStrikeObj.GetComponent<Button>();
@@ -258,7 +258,7 @@ public class LevelEndTests
 		}, 300));
 	}
 
-	static string[] Cards(LevelWonMenu menu)
+	internal static string[] Cards(LevelWonMenu menu)
 	{
 		Game.Run(0.1f);
 		return menu.RewardsContainer.GetComponentsInChildren<RewardCard>().Select(c => c.Icon.sprite.name + " " + c.AmountText.text).ToArray();

@@ -154,10 +154,14 @@ public class MenuTests
 	public void QuestsTabAsksToSignInThenLoadsTheQuests()
 	{
 		Game.Boot();
+		SA.Common.Pattern.Singleton<GooglePlayQuests>.Instance.Hold(new GP_Quest { Name = "Open", state = GP_QuestState.STATE_OPEN },
+			new GP_Quest { Name = "Accepted", state = GP_QuestState.STATE_ACCEPTED }, new GP_Quest { Name = "Done", state = GP_QuestState.STATE_COMPLETED });
 		Buttons.OpenQuestsMenu();
 		GameObject profile = GameObject.Find("UIProfile");
 		Assert.True(profile.GetComponent<UIProfile>().QuestsTab.activeSelf);
 		Assert.Equal("Connect to Google Play and try again", Shown<PopUpHelper>("PopUpInfo").InfoText.text);
+		Game.Run(0.5f);
+		Assert.Null(UnityEngine.Object.FindObjectOfType<UIQuestItem>());
 		Buttons.ReturnObjectToPool(profile);
 		Buttons.LoginToGPlay();
 		Buttons.OpenQuestsMenu();
@@ -165,6 +169,7 @@ public class MenuTests
 		Assert.True(loader.LoadPanel.activeSelf);
 		Game.Run(0.5f);
 		Assert.False(loader.LoadPanel.activeSelf);
+		Assert.Equal(new[] { "Open", "Accepted" }, loader.QuestsContainer.GetComponentsInChildren<UIQuestItem>().Select(q => q.QuestNameText.text));
 		Assert.Empty(Game.Errors);
 	}
 

@@ -91,8 +91,9 @@ public class StoreTests
 		Assert.Empty(Game.Errors);
 	}
 
+	// Job 22, then a refund (jobs 21-22): Double Coins is taken back, a restore leaves it out and the replay's win has no bonus.
 	[Fact]
-	public void RestoresPurchasesOnANewInstall()
+	public void RestoresPurchasesOnANewInstallButNotARefundedOne()
 	{
 		Game.Boot();
 		SoomlaStore.BillingApproves = true;
@@ -102,6 +103,20 @@ public class StoreTests
 		Assert.Equal(0, Balance(StoreAssets.DOUBLE_COINS_ID));
 		Menu.RestoreInAppPurchases();
 		Assert.Equal(1, Balance(StoreAssets.DOUBLE_COINS_ID));
+		LevelEndTests.PlayHestia();
+		LevelWonMenu won = null;
+		LevelEndTests.StrikeUntil(() => (won = Object.FindObjectOfType<LevelWonMenu>()) != null);
+		Assert.Equal("coins_gold 150", LevelEndTests.Cards(won)[0]);
+		Assert.Equal("Double Coins +75", won.BonusText.text);
+		SoomlaStore.Refund(StoreAssets.DOUBLE_COINS_ID);
+		Menu.RestoreInAppPurchases();
+		Assert.Equal(0, Balance(StoreAssets.DOUBLE_COINS_ID));
+		won.GetComponent<GeneralHelperMethods>().LoadNextAvailable();
+		Assert.True(Game.RunUntil(() => Game.Scene == "Scene_Planetary_System"));
+		LevelEndTests.PlayHestia();
+		LevelEndTests.StrikeUntil(() => (won = Object.FindObjectOfType<LevelWonMenu>()) != null);
+		Assert.Equal(new[] { "coins_gold 37", "xp_currency 2" }, LevelEndTests.Cards(won));
+		Assert.Equal("", won.BonusText.text);
 		Assert.Empty(Game.Errors);
 	}
 
