@@ -6,12 +6,14 @@ public class UnitParameters : MonoBehaviour
 {
 	public DamageSystem.DamageType damageType = DamageSystem.DamageType.Normal;
 	public float damageDuration = 1f;
+	public int targets = 1;//enemies on its line one shot damages, nearest first; 0: all of them
 
 	float health;
 	float damage;
 	float rateOfFire;
 	float range;
 	float radiusRange;
+	float lifeTime;
 
 	float currentDamage;
 	float currentRateOfFire;
@@ -66,6 +68,9 @@ public class UnitParameters : MonoBehaviour
 					range = param.baseValue * multiplier;
 					radiusRange *= multiplier;
 					break;
+				case "life_time":
+					lifeTime = param.baseValue * multiplier;
+					break;
 			}
 		}
 
@@ -108,7 +113,7 @@ public class UnitParameters : MonoBehaviour
 		{
 			if (firing != null)
 				StopCoroutine(firing);
-			firing = StartCoroutine(Fire(DUnitScript));
+			firing = StartCoroutine(lifeTime > 0 ? Warp(DUnitScript) : Fire(DUnitScript));
 		}
 	}
 
@@ -142,12 +147,30 @@ public class UnitParameters : MonoBehaviour
 		}
 	}
 
+	//A defensive unit (the Wormhole) sends every enemy but a mothership on its line away, until its life time ends.
+	IEnumerator Warp(DefenseUnit dUnit)
+	{
+		float end = Time.time + lifeTime;
+		while (Time.time < end)
+		{
+			foreach (RaycastHit2D hit in Physics2D.LinecastAll(dUnit.transform.position, dUnit.RangeEdge.transform.position, dUnit.enemyMask))
+			{
+				if (!hit.collider.GetComponent<Enemy>().isMotherShip)
+					hit.collider.GetComponent<DeathSystem>().DieSilently();
+			}
+			yield return null;
+		}
+		GetComponent<DeathSystem>().DieSilently();
+	}
+
 	void Shoot(DefenseUnit dUnit)
 	{
-		RaycastHit2D hit = Physics2D.Linecast(dUnit.transform.position, dUnit.RangeEdge.transform.position, dUnit.enemyMask);
-		if (hit.collider != null)
+		RaycastHit2D[] hits = Physics2D.LinecastAll(dUnit.transform.position, dUnit.RangeEdge.transform.position, dUnit.enemyMask);
+		for (int i = 0; i < hits.Length && (targets == 0 || i < targets); i++)
 		{
-			dUnit.damageSystem.CauseDamage(Mathf.CeilToInt(currentDamage), hit.collider.gameObject, damageType, damageDuration);
+			//an enemy spawned this frame has no DefenseSystem in its DamageSystem until its Start
+			if (hits[i].collider.GetComponent<DamageSystem>().Defense != null)
+				dUnit.damageSystem.CauseDamage(Mathf.CeilToInt(currentDamage), hits[i].collider.gameObject, damageType, damageDuration);
 		}
 	}
 

@@ -118,16 +118,15 @@ namespace UnityEngine
 
 		public static RaycastHit2D Linecast(Vector2 start, Vector2 end, int layerMask = -1)
 		{
-			RaycastHit2D best = new RaycastHit2D();
-			float bestT = float.MaxValue, length = (end - start).magnitude;
-			foreach (Collider2D c in Query(layerMask))
-			{
-				float t = c.Intersect(start, end);
-				if (t < 0 || t >= bestT) continue;
-				bestT = t;
-				best = new RaycastHit2D { collider = c, point = start + (end - start) * t, distance = length * t };
-			}
-			return best;
+			return LinecastAll(start, end, layerMask).FirstOrDefault();
+		}
+
+		// Every collider the segment touches, nearest first.
+		public static RaycastHit2D[] LinecastAll(Vector2 start, Vector2 end, int layerMask = -1)
+		{
+			float length = (end - start).magnitude;
+			return Query(layerMask).Select(c => new { c, t = c.Intersect(start, end) }).Where(h => h.t >= 0).OrderBy(h => h.t)
+				.Select(h => new RaycastHit2D { collider = h.c, point = start + (end - start) * h.t, distance = length * h.t }).ToArray();
 		}
 
 		public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance = 1000f, int layerMask = -1)

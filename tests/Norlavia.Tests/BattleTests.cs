@@ -1,5 +1,7 @@
 using System;
 using System.Linq;
+using Soomla.Store;
+using Soomla.Store.norlavia;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
@@ -19,21 +21,26 @@ public class BattleTests
 		return module != null ? module.GetComponent<UIUnitSlot>() : GameObject.Find("LevelUI").GetComponentsInChildren<UIUnitSlot>().First(s => s.UnitName == unit);
 	}
 
-	// Boots, then loads the level as SurvivalModeSelect.LoadGame or StageMenu + PlanetPlayMenu.PlayButtonClick do.
+	// Loads the level as SurvivalModeSelect.LoadGame or StageMenu + PlanetPlayMenu.PlayButtonClick do.
 	static UnitSelectMenu Load(GameManager.GameType type, string stageId, DifficultyLevel.name difficulty)
 	{
-		Game.Boot();
 		CurrentGame.currentGameType = type;
 		CurrentGame.currentPlanet = MyUniverse.Planets.Hestia;
 		CurrentGame.currentStage = stageId == null ? null : Singleton<PlanetSystemDetails>.Instance.GetPlanetStage(stageId);
 		CurrentGame.currentStageProps = stageId == null ? null : CurrentGame.currentStage.stageProperties.Find(p => p.difficulty == difficulty);
 		CurrentGame.currentDifficultyChosen = difficulty;
 		Singleton<LevelLoader>.Instance.LoadLevel(Constants.GameLevels.Scene_Main_Level, true);
+		return Menu();
+	}
+
+	// Waits for the loadout menu.
+	static UnitSelectMenu Menu()
+	{
 		Assert.True(Game.RunUntil(() => GameObject.Find("UnitSelectMenu") != null && GameObject.Find("Items").transform.childCount == 14));
 		return GameObject.FindObjectOfType<UnitSelectMenu>();
 	}
 
-	internal static UnitSelectMenu PlayStage() { return Load(GameManager.GameType.Normal, "HestiaS1", DifficultyLevel.name.Hard); }
+	internal static UnitSelectMenu PlayStage() { Game.Boot(); return Load(GameManager.GameType.Normal, "HestiaS1", DifficultyLevel.name.Hard); }
 
 	internal static void Pick(UnitSelectMenu menu, params string[] weapons)
 	{
@@ -75,9 +82,11 @@ public class BattleTests
 		ResourceProductionUnit[] modules = { Pod("ModulePod1").placedUnit.GetComponent<ResourceProductionUnit>(), Pod("ModulePod2").placedUnit.GetComponent<ResourceProductionUnit>() };
 		UIUnitSlot[] weapons = { Slot("Turret"), Slot("Rocket Launcher") };
 		Enemy mothership = null;
-		bool won = false, turned = false, shieldGone = false, fullWhileShielded = true;
+		bool won = false, turned = false, shieldGone = false, fullWhileShielded = true, nearDeath = false;
 		SpawnManager.LevelWon onWon = () => won = true;
+		Action<GameObject> onNearDeath = o => nearDeath |= o == mothership.gameObject;
 		SpawnManager.levelWon += onWon;
+		DefenseSystem.objectNearingDeath += onNearDeath;
 		try
 		{
 			Game.RunUntil(() =>
@@ -95,10 +104,10 @@ public class BattleTests
 				return won || GM.isLevelEnded;
 			}, 300);
 		}
-		finally { SpawnManager.levelWon -= onWon; }
+		finally { SpawnManager.levelWon -= onWon; DefenseSystem.objectNearingDeath -= onNearDeath; }
 		Assert.True(won);
 		Assert.Equal(10, Stat("STAT_KILLED_ENEMIES"));
-		Assert.True(shieldGone && fullWhileShielded);
+		Assert.True(shieldGone && fullWhileShielded && nearDeath);
 		Assert.True(turned);
 		Assert.Empty(Game.Errors);
 	}
@@ -117,6 +126,7 @@ public class BattleTests
 		Assert.Equal(4, ui.ProgressSlider.maxValue);
 		Assert.Equal("2 Remaining", menu.UnitsAvailableCount.text);
 
+		Game.Boot();
 		menu = Load(GameManager.GameType.Survival, null, DifficultyLevel.name.Normal);
 		ui = GameObject.FindObjectOfType<LevelUI>();
 		Assert.NotNull(GameObject.Find("SurvivalNormal"));
@@ -268,5 +278,82 @@ public class BattleTests
 		Assert.Equal(5, GM.GetPodAvailCountForPodType(GUIPodScript.PodType.WeaponPod));
 		Assert.Equal(new[] { 1, 1 }, new[] { Stat("STAT_KILLED_ENEMIES"), Stat("STAT_LOST_WEAPONS") });
 		Assert.Empty(Game.Errors);
+	}
+
+	// Boots a player of XP level 12 with the premium pack (given as TempTestAccess does) who has read the weapon tutorials.
+	static GeneralHelperMethods Veteran()
+	{
+		Game.Boot();
+		PlayerPrefs.SetInt("WeaponTutorial", 1);
+		PlayerPrefs.SetInt("WeaponUpgradeTutorial", 1);
+		GeneralHelperMethods helper = GameObject.FindObjectOfType<GeneralHelperMethods>();
+		helper.GiveXP(16225);
+		helper.GiveVirtualItem(StoreAssets.GO_PREMIUM_ID);
+		return helper;
+	}
+
+	// Job 45: at XP level 12, a Wormhole sends the first enemy away at its range (no explosion, the level goes on) and leaves
+	// after its 7.5 s, freeing its pod; once meteor strikes have cleared the wave, a second Wormhole lets the mothership pass.
+	[Fact]
+	public void AWormholeSendsEnemiesAwayButNotTheMothershipAndLeavesAfterItsLifeTime()
+	{
+		Veteran();
+		UnitSelectMenu menu = Load(GameManager.GameType.Normal, "HestiaS1", DifficultyLevel.name.Normal);
+		Pick(menu, "Wormhole", "Turret");
+		menu.LetTheGameBegin();
+		GameObject enemy = null;
+		Assert.True(Game.RunUntil(() => (enemy = SpawnManager.CurrentAliveEnemies.FirstOrDefault()) != null, 60));
+		GUIPodScript pod = Warp(enemy);
+		Assert.True(Game.RunUntil(() => !enemy.activeSelf, 7));
+		Assert.Null(GameObject.FindObjectOfType<Explosion>());
+		Assert.Equal(1, Stat("STAT_KILLED_ENEMIES"));
+		Assert.True(pod.isOccupied && !GM.isLevelEnded);
+		Assert.True(Game.RunUntil(() => !pod.isOccupied, 8));
+		StoreInventory.GiveItem(StoreAssets.METEOR_STRIKE_ID, 9);
+		Button strike = GameObject.FindObjectOfType<LevelUI>().MeteorStrikeObj.GetComponent<Button>();
+		Assert.True(Game.RunUntil(() =>
+		{
+			if ((enemy = SpawnManager.CurrentAliveEnemies.FirstOrDefault(e => e.GetComponent<Enemy>().isMotherShip)) == null && strike.interactable && SpawnManager.CurrentAliveEnemies.Count > 0) LevelEndTests.CallMeteorStrike(true);
+			return enemy != null;
+		}, 200));
+		pod = Warp(enemy);
+		Assert.True(Game.RunUntil(() => !pod.isOccupied, 8));
+		Assert.True(enemy.activeSelf && enemy.transform.position.y < -1);
+		Assert.Empty(Game.Errors);
+	}
+
+	// Drags the Wormhole onto the pod of an enemy about to reach its range.
+	static GUIPodScript Warp(GameObject enemy)
+	{
+		Assert.True(Game.RunUntil(() => enemy.transform.position.y < 0, 60));
+		Drag(Slot("Wormhole"), PodOf(enemy));
+		Assert.Equal("Wormhole", PodOf(enemy).placedUnit.name);
+		return PodOf(enemy);
+	}
+
+	// Jobs 43 and 45 on the test stage (XP level 12, premium pack, many enemies): one Gamma-Ray or Sonic shot damages every
+	// enemy up its lane, a Rebound shot the nearest three.
+	[Fact]
+	public void BeamsDamageEveryEnemyOnTheirLineAndAReboundShotThree()
+	{
+		GeneralHelperMethods helper = Veteran();
+		helper.SetECFB("0.2");
+		CurrentGame.currentGameType = GameManager.GameType.Normal; // as at launch: LoadTestLevel keeps the last game's type
+		helper.LoadTestLevel();
+		UnitSelectMenu menu = Menu();
+		Pick(menu, "Gamma-Ray Gun", "Sonic Emitter", "Rebound Turret", "Turret");
+		menu.LetTheGameBegin();
+		Assert.Equal(new[] { 0, 0, 0 }, new[] { Shot("Rebound Turret", 3), Shot("Gamma-Ray Gun", 2), Shot("Sonic Emitter", 2) });
+		Assert.Empty(Game.Errors);
+	}
+
+	// Waits for n or more enemies up a lane with a free pod, drags the weapon there (it fires at once) and counts those it left unhurt.
+	static int Shot(string weapon, int n)
+	{
+		GameObject[] lane = null;
+		Assert.True(Game.RunUntil(() => (lane = SpawnManager.CurrentAliveEnemies.Where(e => e.transform.position.y > -2 && e.transform.position.y < 6).GroupBy(e => e.transform.parent.name)
+			.Select(g => g.ToArray()).FirstOrDefault(g => g.Length >= n && !PodOf(g[0]).isOccupied)) != null, 120));
+		Drag(Slot(weapon), PodOf(lane[0]));
+		return lane.Count(e => e.activeSelf && e.GetComponent<DefenseSystem>().Health == e.GetComponent<DefenseSystem>().MaxHealth);
 	}
 }

@@ -138,7 +138,7 @@ public class LevelEndTests
 	}
 
 	// Taps the HUD's meteor strike button, then the pop-up's Confirm or Cancel.
-	static void CallMeteorStrike(bool confirm)
+	internal static void CallMeteorStrike(bool confirm)
 	{
 		Shown<LevelUI>().CallMeteorStrike();
 		PopUpHelper popUp = GameObject.Find("PopUpConfirm").GetComponent<PopUpHelper>();
