@@ -24,17 +24,12 @@ public class BattleTests
 	// Loads the level as SurvivalModeSelect.LoadGame or StageMenu + PlanetPlayMenu.PlayButtonClick do.
 	static UnitSelectMenu Load(GameManager.GameType type, string stageId, DifficultyLevel.name difficulty)
 	{
-		CurrentGame.currentGameType = type;
-		CurrentGame.currentPlanet = MyUniverse.Planets.Hestia;
-		CurrentGame.currentStage = stageId == null ? null : Singleton<PlanetSystemDetails>.Instance.GetPlanetStage(stageId);
-		CurrentGame.currentStageProps = stageId == null ? null : CurrentGame.currentStage.stageProperties.Find(p => p.difficulty == difficulty);
-		CurrentGame.currentDifficultyChosen = difficulty;
-		Singleton<LevelLoader>.Instance.LoadLevel(Constants.GameLevels.Scene_Main_Level, true);
+		LevelEndTests.Load(type, MyUniverse.Planets.Hestia, stageId, difficulty);
 		return Menu();
 	}
 
 	// Waits for the loadout menu.
-	static UnitSelectMenu Menu()
+	internal static UnitSelectMenu Menu()
 	{
 		Assert.True(Game.RunUntil(() => GameObject.Find("UnitSelectMenu") != null && GameObject.Find("Items").transform.childCount == 14));
 		return GameObject.FindObjectOfType<UnitSelectMenu>();

@@ -17,7 +17,7 @@ public class LevelEndTests
 	static T Shown<T>() where T : Component { return GameObject.FindObjectOfType<T>(); }
 
 	// Loads the level as SurvivalModeSelect.LoadGame or PlanetPlayMenu.PlayButtonClick do, with the tutorials that pause it done.
-	static void Load(GameManager.GameType type, MyUniverse.Planets planet, string stageId, DifficultyLevel.name difficulty)
+	internal static void Load(GameManager.GameType type, MyUniverse.Planets planet, string stageId, DifficultyLevel.name difficulty)
 	{
 		foreach (string t in new[] { "WeaponTutorial", "StartDefendingTutorial", "ModuleSwipeCollectTutorial", "WeaponUpgradeTutorial" }) PlayerPrefs.SetInt(t, 1);
 		PlayerPrefs.SetInt("SurvivalModeTutorial", 2);
@@ -33,8 +33,7 @@ public class LevelEndTests
 	// Picks the weapons in the loadout menu and taps Defend.
 	static void Defend(params string[] weapons)
 	{
-		Assert.True(Game.RunUntil(() => GameObject.Find("UnitSelectMenu") != null && GameObject.Find("Items").transform.childCount == 14));
-		UnitSelectMenu menu = Shown<UnitSelectMenu>();
+		UnitSelectMenu menu = BattleTests.Menu();
 		foreach (string w in weapons) menu.transform.Find("Items/" + w).GetComponent<UnitSelectMenuItem>().OnPointerClick(null);
 		Assert.True(menu.GameStartButton.interactable);
 		menu.LetTheGameBegin();

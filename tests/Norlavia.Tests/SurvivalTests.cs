@@ -31,8 +31,7 @@ public class SurvivalTests
 		CurrentGame.currentPlanet = MyUniverse.Planets.Hestia;
 		CurrentGame.currentDifficultyChosen = difficulty;
 		Singleton<LevelLoader>.Instance.LoadLevel(Constants.GameLevels.Scene_Main_Level, true);
-		Assert.True(Game.RunUntil(() => GameObject.Find("UnitSelectMenu") != null && GameObject.Find("Items").transform.childCount == 14));
-		UnitSelectMenu menu = GameObject.FindObjectOfType<UnitSelectMenu>();
+		UnitSelectMenu menu = BattleTests.Menu();
 		foreach (string w in new[] { "Turret", "Rocket Launcher" }) menu.transform.Find("Items/" + w).GetComponent<UnitSelectMenuItem>().OnPointerClick(null);
 		menu.LetTheGameBegin();
 	}
