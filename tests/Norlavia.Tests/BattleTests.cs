@@ -229,6 +229,36 @@ public class BattleTests
 		Assert.All(SpawnManager.CurrentAliveEnemies, e => Assert.Equal(Vector2.zero, e.GetComponent<Rigidbody2D>().velocity));
 	}
 
+	// Job 41 on Hestia's first stage on Normal, played as a new player after both tutorials: its weapons are pre-assigned, no
+	// loadout menu opens and the spawning starts once: the HUD's count comes (2 and the mothership) and the stage is won once.
+	[Fact]
+	public void HestiasFirstStageOnNormalStartsItsEnemiesOnce()
+	{
+		PlanetPlayMenu play = PlanetTests.OpenHestiaStage1("tut101", "tut102");
+		int spawned = 0, won = 0;
+		Action<GameObject, EnemySpawner> count = (e, s) => spawned++;
+		SpawnManager.LevelWon win = () => won++;
+		EnemySpawner.enemySpawned += count;
+		SpawnManager.levelWon += win;
+		try
+		{
+			play.PlayButtonClick();
+			Assert.True(Game.RunUntil(LevelEndTests.PreAssigned));
+			TutorialTests.Close("ModuleSwipeCollectTutorial");
+			Assert.True(Game.RunUntil(() => spawned > 0, 20));
+			Assert.Null(GameObject.Find("UnitSelectMenu"));
+			LevelEndTests.StrikeUntil(() => GameObject.FindObjectOfType<LevelWonMenu>() != null);
+			Game.Run(10);
+		}
+		finally
+		{
+			EnemySpawner.enemySpawned -= count;
+			SpawnManager.levelWon -= win;
+		}
+		Assert.Equal(new[] { 3, 3, 1 }, new[] { spawned, (int)GameObject.FindObjectOfType<LevelUI>().ProgressSlider.maxValue, won });
+		Assert.Empty(Game.Errors);
+	}
+
 	// Job 43.
 	[Fact]
 	public void AWeaponSeesEnemiesUpItsLaneAndShootsThemDown()
@@ -283,7 +313,7 @@ public class BattleTests
 	public void AWormholeSendsEnemiesAwayButNotTheMothershipAndLeavesAfterItsLifeTime()
 	{
 		Veteran();
-		UnitSelectMenu menu = Load(GameManager.GameType.Normal, "HestiaS1", DifficultyLevel.name.Normal);
+		UnitSelectMenu menu = Load(GameManager.GameType.Normal, "HestiaS1", DifficultyLevel.name.Hard);
 		Pick(menu, "Wormhole", "Turret");
 		menu.LetTheGameBegin();
 		GameObject enemy = null;

@@ -39,10 +39,18 @@ public class LevelEndTests
 		menu.LetTheGameBegin();
 	}
 
+	// On Normal the stage's slots hold Turret and Rocket Launcher and its enemies come with no loadout menu.
 	internal static void PlayHestia(DifficultyLevel.name difficulty = DifficultyLevel.name.Normal)
 	{
 		Load(GameManager.GameType.Normal, MyUniverse.Planets.Hestia, "HestiaS1", difficulty);
-		Defend("Turret", "Rocket Launcher");
+		if (difficulty != DifficultyLevel.name.Normal) Defend("Turret", "Rocket Launcher");
+		else Assert.True(Game.RunUntil(PreAssigned));
+	}
+
+	internal static bool PreAssigned()
+	{
+		GameObject ui = GameObject.Find("LevelUI");
+		return Game.Scene == "Scene_Main_Level" && ui != null && ui.GetComponentsInChildren<UIUnitSlot>().Count(s => s.UnitName == "Turret" || s.UnitName == "Rocket Launcher") == 2;
 	}
 
 	// Drags a weapon from its slot onto a pod.
@@ -225,7 +233,7 @@ public class LevelEndTests
 		helpers.UnPauseGame();
 		Assert.Equal(1, Time.timeScale);
 		helpers.RestartLevel();
-		Assert.True(Game.RunUntil(() => helpers == null && GameObject.Find("UnitSelectMenu") != null));
+		Assert.True(Game.RunUntil(() => helpers == null && PreAssigned()));
 		GM.PauseGame();
 		Shown<UIPauseMenu>().QuitLevel();
 		Assert.True(Game.RunUntil(() => Game.Scene == "Scene_Planetary_System"));

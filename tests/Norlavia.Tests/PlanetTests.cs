@@ -271,7 +271,7 @@ public class PlanetTests
 		return play.RewardsContainer.GetComponentsInChildren<RewardCard>().Select(c => c.AmountText.text).ToArray();
 	}
 
-	static PlanetPlayMenu OpenHestiaStage1(params string[] doneOnNormal)
+	internal static PlanetPlayMenu OpenHestiaStage1(params string[] doneOnNormal)
 	{
 		Game.Boot();
 		foreach (string stage in doneOnNormal) Singleton<GameDataManager>.Instance.SetStageStatus(stage, "Hestia", DifficultyLevel.name.Normal, true);

@@ -12,7 +12,7 @@ public class TutorialTests
 	static GeneralHelperMethods Helper { get { return GameObject.FindObjectOfType<GeneralHelperMethods>(); } }
 
 	// Waits for a panel, then closes it as its button does: back to the pool, and the game runs again.
-	static void Close(string panel)
+	internal static void Close(string panel)
 	{
 		Assert.True(Game.RunUntil(() => GameObject.Find(panel) != null));
 		Game.Run(0.1f);
