@@ -98,7 +98,8 @@ public class AudioManager : Singleton<AudioManager>, IInitCallBack
             StopPlayList(() =>
                          {
                              isBusyStoppingAudioSources = false;
-                             playlistCoroutine = StartCoroutine(PlayListOfAudioClips(clips, playListSource = GetSource(SourceType.Music, false), volume, isLoop, isRandom));
+                             if (playlistCoroutine == null) // else a later request's playlist has started
+                                 playlistCoroutine = StartCoroutine(PlayListOfAudioClips(clips, playListSource = GetSource(SourceType.Music, false), volume, isLoop, isRandom));
                          });
         }
     }
@@ -196,13 +197,15 @@ public class AudioManager : Singleton<AudioManager>, IInitCallBack
         for (int i = 0; i < playingSources.Count; i++)
         {
             playingSources[i].Pause();
-            pausedStateList.Add(playingSources[i]);
+            if (!pausedStateList.Contains(playingSources[i]))
+                pausedStateList.Add(playingSources[i]);
         }
 
         for (int i = 0; i < loopingSources.Count; i++)
         {
             loopingSources[i].Pause();
-            pausedStateList.Add(loopingSources[i]);
+            if (!pausedStateList.Contains(loopingSources[i]))
+                pausedStateList.Add(loopingSources[i]);
         }
 
         if (playListSource != null && playListSource.isPlaying)
@@ -257,14 +260,15 @@ public class AudioManager : Singleton<AudioManager>, IInitCallBack
 
         if (playListSource != null)
         {
+            AudioSource s = playListSource;
+            playListSource = null;
             LeanTween.value(gameObject, ( float val ) =>
             {
-                playListSource.volume = val;
-            }, playListSource.volume, 0f, fadeOutDuration).setOnComplete(()=>
+                s.volume = val;
+            }, s.volume, 0f, fadeOutDuration).setOnComplete(()=>
             {
-                playListSource.Stop();
-                ReturnSourceToPool(playListSource);
-                playListSource = null;
+                s.Stop();
+                ReturnSourceToPool(s);
                 callback();
             });
         }
@@ -341,20 +345,19 @@ public class AudioManager : Singleton<AudioManager>, IInitCallBack
             
             // Remove it from the pool
             audioSourcePool.RemoveAt(audioSourcePool.Count - 1);
-
-            if (type == SourceType.SFX)
-            {
-                if (isLoop)
-                    loopingSources.Add(source);
-                else
-                    playingSources.Add(source);
-            }
-         
         }
         else
         {
             // Create a new Audio Source component
             source                                  = gameObject.AddComponent<AudioSource>();
+        }
+
+        if (type == SourceType.SFX)
+        {
+            if (isLoop)
+                loopingSources.Add(source);
+            else
+                playingSources.Add(source);
         }
 
         ConnectSourceToGroup(source, type);
@@ -385,7 +388,7 @@ public class AudioManager : Singleton<AudioManager>, IInitCallBack
 
     void ReturnSourceToPool(AudioSource s)
     {
-        if (s != null && !audioSourcePool.Contains(s))
+        if (s != null && s.gameObject == gameObject && !audioSourcePool.Contains(s))
         {
             // Reset Object
             s.clip      = null;

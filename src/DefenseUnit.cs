@@ -555,6 +555,7 @@ public class DefenseUnit : MonoBehaviour, IReset, IDamageType, IInitialize, IPre
 
         yield return new WaitForSeconds(1);
         Singleton<GeneralPool>.Instance.returnItemToPool(upgradeEffect);
+        usedPoolObjectsInLifeTime.Remove(upgradeEffect);
     }
 
     void ReturnActiveUsedPoolObjects()

@@ -445,15 +445,14 @@ public class Enemy : MonoBehaviour,IReset,IDamageType, IPreDeath {
             
 
             fireEffectCoroutine = StartCoroutine(FireDamageEffect(fireEffectParticles, duration));
+            isOnFire = true;
+            fireDmgPts = totalDamage / 2;
 
             for (int i=0; i<cycles; ++i)
             {
                 _defense.DecreaseDefense(damageAtEachCycle, _objData);
                 yield return new WaitForSeconds(durationOfEachCycle);
             }
-            
-            isOnFire = true;
-            fireDmgPts = totalDamage / 2;
         }
     }
 
@@ -745,6 +744,7 @@ public class Enemy : MonoBehaviour,IReset,IDamageType, IPreDeath {
         fireEffectCoroutine = null;
         fireEffectParticles.Stop(true);
         empEffectCoroutine = null;
+        canFire = canFireOriginal;
         enemySprite.color = Color.white;
         speed = originalSpeed;
         transform.localScale = new Vector3(1f, 1f, 1f);

@@ -108,7 +108,7 @@ public class EnemyDetails : Singleton<EnemyDetails>, IInitCallBack
         } // for
 
     	// Order by level
-        enemyDetailsDict.OrderBy(p => p.Value["level"]);
+        enemyDetailsDict = enemyDetailsDict.OrderBy(p => int.Parse(p.Value["level"])).ToDictionary(p => p.Key, p => p.Value);
 
         // Creates a parallel dictionary of enemies, ordered by level and segregated by batch (as its meant currently i.e. from the xml file)
         foreach (KeyValuePair<string, Dictionary<string, string>> p in enemyDetailsDict)

@@ -239,7 +239,7 @@ public class EnemySpawner : MonoBehaviour {
         {
             sessionEnemyLevel = Singleton<GameDifficultyManager>.Instance.GetSessionDifficulty(totalEnemiesAssigned, ENEMY_LEVEL_PARAM_A, ENEMY_LEVEL_PARAM_B);
 
-            value = Singleton<EnemyDetails>.Instance.GetValueForEnemyLevel(currEnemyLevel);
+            value = Singleton<EnemyDetails>.Instance.GetValueForEnemyLevel(sessionEnemyLevel);
         }
         else if(CurrentGame.currentGameType == GameManager.GameType.Survival)
         {

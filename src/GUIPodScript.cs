@@ -139,6 +139,7 @@ public class GUIPodScript : MonoBehaviour, IDragDrop, IPointerUpHandler, IPointe
 			{
 				StopCoroutine(SM_EnemySearcher);
 				SM_EnemySearcher = null;
+				Destroy(EnemyHighlighter);
 			}
 			Singleton<GameManager>.Instance.HideFollowLine();
 

@@ -536,6 +536,7 @@ public class GameDataManager : Singleton<GameDataManager>, IInitCallBack
 		if (vid != null) {
 			vid.balance = balance;
 		}
+		AutoSaveIn (5);
 	}
 	public List<CurrencyData> GetAllCurrencyData(){
 		List<CurrencyData> cdCopy = new List<CurrencyData> (currencyDataList);

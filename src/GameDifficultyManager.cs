@@ -43,7 +43,7 @@ public class GameDifficultyManager : Singleton<GameDifficultyManager>, IInitCall
         {
             xAxisParam = 1;
         }
-        currentDifficultyParam = Mathf.Abs(Mathf.CeilToInt(1.2f * Mathf.Pow(Mathf.Sin(xAxisParam / 2 + 20), 3) * a * xAxisParam / (xAxisParam + b)));
+        currentDifficultyParam = Mathf.Abs(Mathf.CeilToInt(1.2f * Mathf.Pow(Mathf.Sin(xAxisParam / 2f + 20), 3) * a * xAxisParam / (xAxisParam + b)));
 
         if (currentDifficultyParam > 5)
         {
@@ -61,7 +61,7 @@ public class GameDifficultyManager : Singleton<GameDifficultyManager>, IInitCall
         int spawnCycle1 = spawnCycle;
         if(spawnCycle == 0)
         {
-            spawnCycle = 1;
+            spawnCycle1 = 1;
         }
 
         if (a == 0)
@@ -102,7 +102,7 @@ public class GameDifficultyManager : Singleton<GameDifficultyManager>, IInitCall
 
         int e = ec;
  
-        int res = Mathf.CeilToInt((3 * e / (e + 5) * 1.5f * Mathf.Pow(Mathf.Sin(e), 3f)) + (e / a));
+        int res = Mathf.CeilToInt((3f * e / (e + 5) * 1.5f * Mathf.Pow(Mathf.Sin(e), 3f)) + (e / a));
         int res_c = Mathf.Clamp(res, 1, 39);
         sm_last_assigned_level = res_c;
         return res_c;

@@ -335,11 +335,14 @@ public class GameManager : Singleton<GameManager>,IInitCallBack
 
     public void LevelFailedEvent(string endInfoText)
     {
-        if (levelFailed != null)
+        if (!levelEnded)
         {
-            levelFailed(endInfoText);
+            if (levelFailed != null)
+            {
+                levelFailed(endInfoText);
+            }
+            levelEnded = true;
         }
-        levelEnded = true;
     }
 
     public void StartSpawningEnemiesEvent()

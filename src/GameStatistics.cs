@@ -178,10 +178,11 @@ public class GameStatistics : Singleton<GameStatistics>, IInitCallBack
 	{
 		if (statsDict.ContainsKey(statID) && amount > statsDict[statID].Count)
 		{
+			int amountAdded = amount - statsDict[statID].Count ;
 			statsDict[statID].SetCount(amount) ;
 			if (gameStatUpdated != null)
 			{
-				gameStatUpdated(statID, statsDict[statID], amount)  ;
+				gameStatUpdated(statID, statsDict[statID], amountAdded)  ;
 			}
 		}
 		SaveStats() ;
@@ -191,10 +192,11 @@ public class GameStatistics : Singleton<GameStatistics>, IInitCallBack
 	{
 		if (statsDict.ContainsKey(statID) && amount < statsDict[statID].Count)
 		{
+			int amountAdded = amount - statsDict[statID].Count ;
 			statsDict[statID].SetCount(amount) ;
 			if (gameStatUpdated != null)
 			{
-				gameStatUpdated(statID, statsDict[statID], amount)  ;
+				gameStatUpdated(statID, statsDict[statID], amountAdded)  ;
 			}
 		}
 		SaveStats() ;

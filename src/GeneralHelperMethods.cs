@@ -241,6 +241,8 @@ public class GeneralHelperMethods : MonoBehaviour {
 			
 			if (information != null) {
 				tmp.GetComponent<UIGenericInfo>().Initialize(information ["Heading"], information ["Info"]);
+			} else {
+				Singleton<GeneralPool>.Instance.returnItemToPool(tmp);
 			}
 		}
 
@@ -251,6 +253,8 @@ public class GeneralHelperMethods : MonoBehaviour {
 			
 			if (information != null) {
 				tmp.GetComponent<UIGenericInfo>().Initialize(information ["Heading"], information ["Info"]);
+			} else {
+				Singleton<GeneralPool>.Instance.returnItemToPool(tmp);
 			}
 		}
 
@@ -261,6 +265,8 @@ public class GeneralHelperMethods : MonoBehaviour {
 
 			if (information != null) {
 				tmp.GetComponent<UIGenericInfo>().Initialize(information ["Heading"], information ["Info"]);
+			} else {
+				Singleton<GeneralPool>.Instance.returnItemToPool(tmp);
 			}
 		}
 

@@ -22,6 +22,10 @@ public class InAppMarketProductLoader : MonoBehaviour {
 		loaderRoutine = null;
 	}
 
+	void OnDestroy(){
+		StoreUITab.tabOpened -= HandletabOpened;
+	}
+
 	private void HandletabOpened(StoreUI.StoreTabs tabType){
 		
 		if(tabType == StoreUI.StoreTabs.CoinPacks && marketItemType == StoreAssets.InAppProductType.CurrencyPack){

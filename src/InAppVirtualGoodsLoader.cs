@@ -16,6 +16,10 @@ public class InAppVirtualGoodsLoader : MonoBehaviour {
 		loaderRoutine = null;
 	}
 
+	void OnDestroy(){
+		StoreUITab.tabOpened -= HandletabOpened;
+	}
+
 	private void HandletabOpened(StoreUI.StoreTabs tabType){
 		if(tabType == StoreUI.StoreTabs.PowerUps){
 			if(loaderRoutine == null){

@@ -77,6 +77,7 @@ public class ItemDropSystem : Singleton<ItemDropSystem> , IInitCallBack{
 				for(int i = 0; i < numberOfDrops;i++){
 					
 					Vector3 cpos = new Vector3(pos.x + points[i].x, pos.y + points[i].y);
+					c = 0;
 					GameObject dropObj = GetDropItemFor(canDropList);
 					if(dropObj != null){
 						ItemDrop d = canDropList.Find(p => p.dropItemID.Equals(dropObj.name));

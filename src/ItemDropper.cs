@@ -28,7 +28,7 @@ public class ItemDropper : MonoBehaviour {
 		}
 		if((DropChance > 0) && (DropChance <= 99)){
 			rand = Random.Range(0,100);
-			if(rand <= DropChance ){
+			if(rand < DropChance ){
 				Singleton<ItemDropSystem>.Instance.DropRandomItemsAtPosition(transform.position, NumberOfDrops, canDropList);
 			}
 		}

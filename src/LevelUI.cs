@@ -388,7 +388,7 @@ public class LevelUI : MonoBehaviour {
 		{
 			GameObject slot = Singleton<GeneralPool>.Instance.getItemFromPool(Tags.GameTags.UI,"UnitSlot");
 			slot.transform.SetParent(SlotsRight.transform);
-			slot.name = unitCounter.ToString();
+			slot.name = i.ToString();
 			slot.transform.localScale = Vector3.one;
 			UnitSlotsList.Add(slot);
 		}

@@ -10,10 +10,14 @@ public class PickUp : MonoBehaviour, IPointerClickHandler
 	public ResourceManager.ResourceType typeOfPickup;
 
 	int amount;
+	bool canTap;
+	bool collectOnExpiry;
 
 	public void Initialize(int amount, int lifeTime, Vector3 pos, bool canTap, bool collectOnExpiry)
 	{
 		this.amount = amount;
+		this.canTap = canTap;
+		this.collectOnExpiry = collectOnExpiry;
 		transform.position = pos;
 
 		if (pickupDropped != null)
@@ -26,18 +30,25 @@ public class PickUp : MonoBehaviour, IPointerClickHandler
 
 	public void OnPointerClick(PointerEventData data)
 	{
-		Collect();
+		if (canTap)
+		{
+			Collect(true);
+		}
 	}
 
 	IEnumerator Expire(int lifeTime)
 	{
 		yield return new WaitForSeconds(lifeTime);
-		Collect();
+		Collect(collectOnExpiry);
 	}
 
-	void Collect()
+	// An expired pick-up that is not collected on expiry is discarded: it goes back with nothing added
+	void Collect(bool addResource)
 	{
-		Singleton<ResourceManager>.Instance.AddResource(typeOfPickup, amount);
+		if (addResource)
+		{
+			Singleton<ResourceManager>.Instance.AddResource(typeOfPickup, amount);
+		}
 		if (pickupTaken != null)
 		{
 			pickupTaken(gameObject);

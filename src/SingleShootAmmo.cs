@@ -10,6 +10,7 @@ public class SingleShootAmmo : MonoBehaviour, IReset
 	public GameObject trailFXPrefab;
 
 	Rigidbody2D rb2d;
+	bool hitsEnemies;
 	int hitsLeft;
 
 	void Awake()
@@ -19,6 +20,7 @@ public class SingleShootAmmo : MonoBehaviour, IReset
 
 	public void Initialize(bool isDefenseAmmo, bool followFX, int hits, ParticleSystemSimulationSpace fxSpace)
 	{
+		hitsEnemies = isDefenseAmmo;
 		hitsLeft = hits;
 
 		if (followFX && trailFXPrefab != null)
@@ -63,6 +65,10 @@ public class SingleShootAmmo : MonoBehaviour, IReset
 
 	bool IsTarget(GameObject obj)
 	{
+		if (hitsEnemies)
+		{
+			return obj.CompareTag(Tags.TagValues[(int)Tags.GameTags.Enemy]);
+		}
 		return obj.CompareTag(Tags.TagValues[(int)Tags.GameTags.OUnit])
 			|| obj.CompareTag(Tags.TagValues[(int)Tags.GameTags.DUnit])
 			|| obj.CompareTag(Tags.TagValues[(int)Tags.GameTags.Explosive]);

@@ -76,6 +76,7 @@ public class UIAutoType : MonoBehaviour, IReset {
 
     public void ResetToDefaults()
     {
+        StopAllCoroutines();
         for (int i = 0; i < textList.Count; i++)
         {
             Singleton<GeneralPool>.Instance.returnItemToPool(textList[i]);

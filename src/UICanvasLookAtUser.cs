@@ -16,7 +16,7 @@ public class UICanvasLookAtUser : MonoBehaviour {
 	{
 		UICanvas.transform.LookAt(Camera.main.transform.position);
 		
-		deltaScale = startScale.y * ((Vector3.Distance(UICanvas.transform.position, Camera.main.transform.position))/startDist);
+		deltaScale = ((Vector3.Distance(UICanvas.transform.position, Camera.main.transform.position))/startDist);
 		
 		if (startScale.y * deltaScale >= 0.4f)
 		{

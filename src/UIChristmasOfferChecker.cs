@@ -22,7 +22,7 @@ public class UIChristmasOfferChecker : MonoBehaviour {
 		if (year != 0) {
 			System.DateTime min = new System.DateTime(year,12,24);
 			System.DateTime max = new System.DateTime(year+1,1, 7);
-			if(currTime >= min && currTime <= max)
+			if(currTime >= min && currTime.Date <= max)
 			{
 				ChristmasHat.SetActive(true);
 			}

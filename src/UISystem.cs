@@ -180,6 +180,7 @@ public class UISystem : Singleton<UISystem> , IInitCallBack {
 	public void CloseGenericLoading(){
 		if(genericLoadingCanvas!=null){
 			Singleton<GeneralPool>.Instance.returnItemToPool(genericLoadingCanvas);
+			genericLoadingCanvas = null;
 		}
 	}
 

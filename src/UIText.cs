@@ -18,11 +18,11 @@ public class UIText : MonoBehaviour,IReset {
     /// </summary>
     /// <param name="message">Message.</param>
     /// <param name="fontSize">Font size.</param>
-    public void Initialize(string message, int fontSize=16, Color c=new Color(),bool isFadeToInvisible=false)
+    public void Initialize(string message, int fontSize=16, Color? c=null,bool isFadeToInvisible=false)
     {
 		TextObj.text = message;
 		TextObj.fontSize = fontSize;
-		TextObj.color = c;
+		TextObj.color = c ?? defCol;
 		gameObject.transform.localPosition = Vector3.zero;
 		if (isFadeToInvisible) {
             

@@ -86,6 +86,8 @@ public class UITutorialSystem : Singleton<UITutorialSystem>, IInitCallBack
                         Singleton<GameManager>.Instance.StartSpawningEnemiesEvent();
                     }else if(CurrentGame.currentStage.ID.Equals("HestiaS1") && CurrentGame.currentDifficultyChosen == DifficultyLevel.name.Normal)   //hestia stage 1
                     {
+                        GUIPodScript.modulePODAvailable -= HandlemodulePODAvailable;
+                        GUIPodScript.weaponDropped -= HandleweaponDroppedOpenTut;
                         GUIPodScript.modulePODAvailable += HandlemodulePODAvailable;
                         GUIPodScript.weaponDropped += HandleweaponDroppedOpenTut;
                         ShowTutorial(TutorialType.ModuleSwipeCollect,4);
@@ -93,6 +95,7 @@ public class UITutorialSystem : Singleton<UITutorialSystem>, IInitCallBack
                     }
                 }else if(CurrentGame.currentGameType == GameManager.GameType.Survival)
                 {
+                    GUIPodScript.weaponDropped -= HandleSruvivalModeUnitDropped;
                     GUIPodScript.weaponDropped += HandleSruvivalModeUnitDropped;
                 }
                 break;

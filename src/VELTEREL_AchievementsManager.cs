@@ -118,7 +118,7 @@ public class VELTEREL_AchievementsManager : Singleton<VELTEREL_AchievementsManag
             {
                 if(achievementDetailsDict.ContainsKey(achKVP.Key))
                 {
-                    achievementDetailsDict[achKVP.Key].UpdateDetails(achKVP.Value);
+                    achievementDetailsDict[achKVP.Key].SetAchievementStatus(achKVP.Value.IsAchieved);
                 }
             }
         }

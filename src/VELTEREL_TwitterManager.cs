@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Collections;
 
 public class VELTEREL_TwitterManager : Singleton<VELTEREL_TwitterManager>, IInitCallBack
 {
@@ -18,6 +19,16 @@ public class VELTEREL_TwitterManager : Singleton<VELTEREL_TwitterManager>, IInit
 		if (!AndroidTwitterManager.Instance.IsAuthed)
 		{
 			Connect();
+		}
+		StartCoroutine(PostWhenAuthed(message));
+	}
+
+	// Signing in finishes later: the tweet waits for it
+	IEnumerator PostWhenAuthed(string message)
+	{
+		while (!AndroidTwitterManager.Instance.IsAuthed)
+		{
+			yield return null;
 		}
 		AndroidTwitterManager.Instance.Post(message);
 	}

@@ -29,7 +29,7 @@ public static class VELTEREL_Utilities
 	public static Vector2 GetScreenPosForObject(GameObject go)
 	{
 		Canvas canvas = go.GetComponentInParent<Canvas>();
-		if (go.transform is RectTransform && (canvas == null || canvas.renderMode != RenderMode.WorldSpace))
+		if (go.transform is RectTransform && (canvas == null || canvas.renderMode == RenderMode.ScreenSpaceOverlay))
 		{
 			return go.transform.position;
 		}

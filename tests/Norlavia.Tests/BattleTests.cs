@@ -229,6 +229,34 @@ public class BattleTests
 		Assert.All(SpawnManager.CurrentAliveEnemies, e => Assert.Equal(Vector2.zero, e.GetComponent<Rigidbody2D>().velocity));
 	}
 
+	// The rules of enemy damage: one that dies burning sets its neighbour on fire; one that dies under an EMP fires again
+	// once the pool hands it out; an enemy's value is that of the level the session asks for (Hard: level 3 at the 13th).
+	[Fact]
+	public void FireSpreadsAtDeathAnEMPEndsWithTheEnemyAndTheValueFollowsTheLevel()
+	{
+		Defend();
+		Assert.True(Game.RunUntil(() => SpawnManager.CurrentAliveEnemies.Count >= 2));
+		GameObject burning = SpawnManager.CurrentAliveEnemies[0], near = SpawnManager.CurrentAliveEnemies[1];
+		near.transform.position = burning.transform.position + new Vector3(0.3f, 0, 0);
+		burning.GetComponent<Enemy>().TakeDamage(DamageSystem.DamageType.Fire, 5, 10);
+		Game.Run(0.5f);
+		burning.GetComponent<DeathSystem>().Die();
+		Game.Run(2);
+		DefenseSystem nearHealth = near.GetComponent<DefenseSystem>();
+		Assert.True(nearHealth.Health < nearHealth.MaxHealth);
+
+		GameObject bomber = Singleton<GeneralPool>.Instance.getItemFromPool(Tags.GameTags.Enemy, "Bomber");
+		bomber.GetComponent<Enemy>().TakeDamage(DamageSystem.DamageType.EMP, 5, 0);
+		Game.Run(0.5f);
+		Assert.False(bomber.GetComponent<Enemy>().canFire);
+		bomber.GetComponent<DeathSystem>().Die();
+		Game.Run(1);
+		Assert.True(bomber.GetComponent<Enemy>().canFire);
+
+		int value = GameObject.FindObjectOfType<EnemySpawner>().RegisterEnemyAndGetItsValue(13);
+		Assert.Equal(new[] { 3, 90 }, new[] { GameDifficultyManager.currentDifficultyParam, value });
+	}
+
 	// Job 41 on Hestia's first stage on Normal, played as a new player after both tutorials: its weapons are pre-assigned, no
 	// loadout menu opens and the spawning starts once: the HUD's count comes (2 and the mothership) and the stage is won once.
 	[Fact]

@@ -89,6 +89,16 @@ public class BootTests
 		Assert.Null(pool.getItemFromPool("UI", "Nope"));
 		Assert.Contains("Tag Name does not exist", Game.Logs);
 		Assert.Contains("Item Name does not exist", Game.Logs);
+
+		// The loading canvas, once closed, is not taken back from its next user by another close.
+		UISystem ui = Singleton<UISystem>.Instance;
+		ui.ShowGenericLoading();
+		ui.CloseGenericLoading();
+		Game.Run(1);
+		GameObject scanLoading = pool.getItemFromPool("UI", "GenericLoadingCanvas");
+		ui.CloseGenericLoading();
+		Game.Run(1);
+		Assert.True(scanLoading.activeSelf);
 	}
 
 	[Fact]
@@ -99,9 +109,33 @@ public class BootTests
 		Assert.Contains(audio.GetComponents<AudioSource>(), s => s.isPlaying && s.clip.name == "MainMenu");
 		AudioSource sfx = audio.PlayAudioClip("ui_select");
 		Assert.True(sfx.isPlaying && audio.playingSources.Contains(sfx));
+		// Two ads shown before one is closed pause twice and resume once.
+		audio.PauseAllAudio();
+		audio.PauseAllAudio();
+		audio.ResumeAllAudio();
 		Game.Run(2);
 		Assert.False(sfx.isPlaying);
 		Assert.Contains(sfx, audio.audioSourcePool);
 		Assert.Null(audio.PlayAudioClip("missing"));
+
+		// Sources made once the pool is used up are tracked as the pooled ones; a caller's own source stays its own.
+		Assert.All(Enumerable.Range(0, 7).Select(i => audio.PlayAudioClip("ui_select")).ToList(), s => Assert.Contains(s, audio.playingSources));
+		AudioSource own = new GameObject("Radio").AddComponent<AudioSource>();
+		own.clip = Resources.Load<AudioClip>("Audio/Effects/ui_select");
+		audio.PlayAudioSource(own);
+		Game.Run(2);
+		Assert.True(own.clip != null && !audio.audioSourcePool.Contains(own));
+
+		// A playlist asked for while the last one fades out is the one heard, alone, and stopping the music stops it all.
+		GameManager game = Singleton<GameManager>.Instance;
+		audio.PlayPlayList(game.CapturePlanetPlaylist, 1, true, false);
+		Game.Run(0.1f);
+		audio.PlayPlayList(game.MotherShipPlaylist, 1, true, false);
+		Game.Run(1);
+		Assert.Equal(new[] { "MotherShip" }, audio.GetComponents<AudioSource>().Where(s => s.isPlaying).Select(s => s.clip.name));
+		audio.StopMusic(() => { });
+		Game.Run(3);
+		Assert.DoesNotContain(audio.GetComponents<AudioSource>(), s => s.isPlaying);
+		Assert.Empty(Game.Errors);
 	}
 }

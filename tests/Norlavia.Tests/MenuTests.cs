@@ -227,8 +227,12 @@ public class MenuTests
 	public void TweetSignsInFirst()
 	{
 		Game.Boot();
-		Assert.Contains("Twitter: posted \"Hello\"", LogOf(() => Buttons.PostTweet("Hello")));
+		Buttons.PostTweet("Hello");
+		Assert.False(AndroidTwitterManager.Instance.IsAuthed);
+		Game.Run(0.1f);
 		Assert.True(AndroidTwitterManager.Instance.IsAuthed);
+		Assert.Contains("Twitter: posted \"Hello\"", Game.Logs);
+		Assert.DoesNotContain("Twitter: not signed in", Game.Logs);
 	}
 
 	[Fact]
@@ -236,10 +240,10 @@ public class MenuTests
 	{
 		Game.Boot();
 		Buttons.ShowInfoFor("Nowhere");
-		UIGenericInfo info = Shown<UIGenericInfo>("UIGenericInfo");
-		Assert.Equal("", info.HeadingText.text);
-		info.CloseInfo();
+		Game.Run(1);
+		Assert.Null(GameObject.Find("UIGenericInfo"));
 		Buttons.ShowInfoFor("Alpha-R24");
+		UIGenericInfo info = Shown<UIGenericInfo>("UIGenericInfo");
 		Assert.Equal("The home system.", info.InfoText.text);
 		info.CloseInfo();
 		Buttons.ShowCredits();
@@ -279,11 +283,11 @@ public class MenuTests
 	[Fact]
 	public void ChristmasHatFollowsTodaysDate()
 	{
-		// The machine's date is not changed: the hat must show exactly when today is in 24 Dec - 6 Jan,
+		// The machine's date is not changed: the hat must show exactly when today is in 24 Dec - 7 Jan,
 		// and outside December and January its state is left as it was.
 		Game.Boot();
 		DateTime now = DateTime.Now;
-		bool christmas = (now.Month == 12 && now.Day >= 24) || (now.Month == 1 && now.Day < 7);
+		bool christmas = (now.Month == 12 && now.Day >= 24) || (now.Month == 1 && now.Day <= 7);
 		UIChristmasOfferChecker checker = UnityEngine.Object.FindObjectOfType<UIChristmasOfferChecker>();
 		Assert.Equal(christmas, checker.ChristmasHat.activeSelf);
 		checker.ChristmasHat.SetActive(true);

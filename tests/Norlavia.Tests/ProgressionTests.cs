@@ -113,13 +113,24 @@ public class ProgressionTests
 		Game.Boot();
 		Stats.LogIncreasingStat(GameStatistics.KILLED_ENEMIES, 2);
 		Stats.LogIncreasingStat("BOGUS", 1);
-		Stats.LogMaxStat(GameStatistics.ONE_SHOT_SCAN_AMOUNT_MAX, 50);
-		Stats.LogMaxStat(GameStatistics.ONE_SHOT_SCAN_AMOUNT_MAX, 20);
-		Stats.LogMinStat(GameStatistics.BEST_CAPTURE_PLANET_TIME, 120);
+		// Listeners of a max or min stat are told what it moved by.
+		var added = new List<int>();
+		GameStatistics.GameStatisticEvent record = (id, stat, amount) => added.Add(amount);
+		GameStatistics.gameStatUpdated += record;
+		try
+		{
+			Stats.LogMaxStat(GameStatistics.ONE_SHOT_SCAN_AMOUNT_MAX, 50);
+			Stats.LogMaxStat(GameStatistics.ONE_SHOT_SCAN_AMOUNT_MAX, 20);
+			Stats.LogMaxStat(GameStatistics.ONE_SHOT_SCAN_AMOUNT_MAX, 70);
+			Stats.LogMinStat(GameStatistics.BEST_CAPTURE_PLANET_TIME, 120);
+			Stats.LogMinStat(GameStatistics.BEST_CAPTURE_PLANET_TIME, 90);
+		}
+		finally { GameStatistics.gameStatUpdated -= record; }
+		Assert.Equal(new[] { 50, 20, -9 }, added);
 		SaveAndRestart();
 		Assert.Equal(2, Stats.GetStatValue(GameStatistics.KILLED_ENEMIES));
-		Assert.Equal(50, Stats.GetStatValue(GameStatistics.ONE_SHOT_SCAN_AMOUNT_MAX));
-		Assert.Equal(99, Stats.GetStatValue(GameStatistics.BEST_CAPTURE_PLANET_TIME));
+		Assert.Equal(70, Stats.GetStatValue(GameStatistics.ONE_SHOT_SCAN_AMOUNT_MAX));
+		Assert.Equal(90, Stats.GetStatValue(GameStatistics.BEST_CAPTURE_PLANET_TIME));
 		Assert.Null(Stats.GetGameStat("BOGUS"));
 		Assert.True(Stats.GetStatValue(GameStatistics.TOTAL_PLAY_TIME) > 0);
 		Assert.Empty(Game.Errors);
@@ -133,7 +144,12 @@ public class ProgressionTests
 		GooglePlayManager.ActionAchievementUpdated += record;
 		try
 		{
+			// A save from before the achievements' thresholds changed: the code's definitions hold.
 			Game.Boot();
+			Singleton<GameDataManager>.Instance.SaveAchievements(new Dictionary<string, VELTEREL_Achievement> { { "YOUR_ACHIEVEMENT_ID_10",
+				new VELTEREL_Achievement("YOUR_ACHIEVEMENT_ID_10", false, GameStatistics.METEOR_STRIKES_CALLED, 5, VELTEREL_Achievement.UnlockCriteria.GT, VELTEREL_Achievement.AchievementType.Normal) } });
+			Singleton<GameDataManager>.Instance.Save();
+			Game.Boot(freshSave: false);
 			Stats.LogIncreasingStat(GameStatistics.METEOR_STRIKES_CALLED, 1);
 			SaveAndRestart();
 			Stats.LogIncreasingStat(GameStatistics.METEOR_STRIKES_CALLED, 1);

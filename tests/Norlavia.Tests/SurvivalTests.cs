@@ -120,6 +120,8 @@ public class SurvivalTests
 		Assert.Equal(xp + 2, StoreInventory.GetItemBalance(StoreAssets.XP_ID));
 		Assert.Equal(2, end.RewardsContainer.transform.childCount);
 		Assert.Equal(SM.TotalScore, Best("NORMAL"));
+		// The second enemy of a Normal session is a level-2 one.
+		Assert.Equal(2, Singleton<GameDifficultyManager>.Instance.SM_GetEnemyLevelForEnemyCount(2, SM.GetParamsForDifficulty(DifficultyLevel.name.Normal).levelFactor));
 		Assert.Empty(Game.Errors);
 	}
 
