@@ -287,7 +287,7 @@ public class DefenseUnit : MonoBehaviour, IReset, IDamageType, IInitialize, IPre
 
             if (!isShield)
             {
-                if (CurrentGame.currentGameType == GameManager.GameType.Adventure)
+                if (CurrentGame.currentGameType == GameManager.GameType.Normal)
                 {
                     KillIt();
                 }

@@ -167,7 +167,7 @@ public class EnemySpawner : MonoBehaviour {
                         }
                         else
                         {
-                            if(CurrentGame.currentGameType == GameManager.GameType.Regular)
+                            if(CurrentGame.currentGameType == GameManager.GameType.Normal)
                             {
                                 currEnemyName = Singleton<EnemyDetails>.Instance.GetRandomEnemyForLevelOfCurrentBatch(currEnemyLevel);
 
@@ -235,7 +235,7 @@ public class EnemySpawner : MonoBehaviour {
         int sessionEnemyLevel = 0;
         int value = 0;
 
-        if(CurrentGame.currentGameType == GameManager.GameType.Regular)
+        if(CurrentGame.currentGameType == GameManager.GameType.Normal)
         {
             sessionEnemyLevel = Singleton<GameDifficultyManager>.Instance.GetSessionDifficulty(totalEnemiesAssigned, ENEMY_LEVEL_PARAM_A, ENEMY_LEVEL_PARAM_B);
 

@@ -53,8 +53,7 @@ public class GameManager : Singleton<GameManager>,IInitCallBack
     public enum GameType
     {
         Normal,
-        Survival,
-        Campaign = Normal, Stages = Normal, Story = Normal, Adventure = Normal, Regular = Normal
+        Survival
     }
 
     public delegate void UpdatePower();

@@ -42,7 +42,7 @@ public class LevelEndHandler : MonoBehaviour {
 		won=false;
 		levelFailedInfo = levelEndInfo;
 		StartCoroutine(WaitForBlockersAndLoadMenu());
-		if(CurrentGame.currentGameType == GameManager.GameType.Campaign){
+		if(CurrentGame.currentGameType == GameManager.GameType.Normal){
 			Singleton<GameStatistics>.Instance.LogLevelLostStat(CurrentGame.currentDifficultyChosen);
 		}
 	}
@@ -57,7 +57,7 @@ public class LevelEndHandler : MonoBehaviour {
 	private void LoadLevelFailedMenu(){
 		Singleton<AudioManager>.Instance.StopMusic(() => {
 			Singleton<AudioManager>.Instance.PlayAudioClip("level_lost", 0.25f);
-			if(CurrentGame.currentGameType == GameManager.GameType.Campaign){
+			if(CurrentGame.currentGameType == GameManager.GameType.Normal){
 				GameObject tmp = Singleton<GeneralPool>.Instance.getItemFromPool(Tags.GameTags.UI, "LevelFailedMenu") as GameObject;
 				tmp.GetComponent<LevelFailedMenu>().Initialize(levelFailedInfo);
 			}else if(CurrentGame.currentGameType == GameManager.GameType.Survival){

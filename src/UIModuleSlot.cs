@@ -18,14 +18,14 @@ public class UIModuleSlot : MonoBehaviour {
 	{
 		ProdValueDisplay.SetActive (true);
 		if (moduleType == ResourceProductionUnit.ProductionUnitType.PowerModule) {
-			if(CurrentGame.currentGameType == GameManager.GameType.Stages)
+			if(CurrentGame.currentGameType == GameManager.GameType.Normal)
 				ProdValueText.text = CurrentGame.currentStageProps.Power + "";
 			else if(CurrentGame.currentGameType == GameManager.GameType.Survival)
 				ProdValueText.text = Singleton<SurvivalModeManager>.Instance.PowerCrystalCountPerCycle+"";
 		}
 		else if( moduleType == ResourceProductionUnit.ProductionUnitType.Crystal)
 		{
-			if(CurrentGame.currentGameType == GameManager.GameType.Stages)
+			if(CurrentGame.currentGameType == GameManager.GameType.Normal)
 				ProdValueText.text = CurrentGame.currentStageProps.Crystals+"";
 			else if(CurrentGame.currentGameType == GameManager.GameType.Survival)
 				ProdValueText.text = Singleton<SurvivalModeManager>.Instance.PowerCrystalCountPerCycle+"";

@@ -11,7 +11,7 @@ public class UIPauseMenu : MonoBehaviour,IReset {
 	List<GameObject> objectivesGO = new List<GameObject>();
 	public void Initialize()
 	{
-		if (CurrentGame.currentGameType == GameManager.GameType.Stages) {
+		if (CurrentGame.currentGameType == GameManager.GameType.Normal) {
 			StageDetailsText.text = CurrentGame.currentPlanet.ToString () + " - " + CurrentGame.currentStage.stageName + " - " + CurrentGame.currentDifficultyChosen.ToString();
 			List<VELTEREL_ObjectiveTarget> currObjserved = Singleton<VELTEREL_ObjectivesManager>.Instance.GetAllObjectiveTargets();
 						
@@ -37,7 +37,7 @@ public class UIPauseMenu : MonoBehaviour,IReset {
 
 	public void QuitLevel()
 	{
-		if (CurrentGame.currentGameType == GameManager.GameType.Stages) {
+		if (CurrentGame.currentGameType == GameManager.GameType.Normal) {
 			/// LOAD main planet system level
 			Singleton<LevelLoader> .Instance.LoadLevel (Constants.GameLevels.Scene_Planetary_System, true);
 		} else if (CurrentGame.currentGameType == GameManager.GameType.Survival) {

@@ -75,7 +75,7 @@ public class UITutorialSystem : Singleton<UITutorialSystem>, IInitCallBack
                 break;
 
             case "Scene_Main_Level":
-                if (CurrentGame.currentGameType == GameManager.GameType.Campaign)
+                if (CurrentGame.currentGameType == GameManager.GameType.Normal)
                 {
                     if(CurrentGame.currentStage.isTutorial && CurrentGame.currentStage.ID.Equals("tut101"))   //tutorial level 1
                     {

@@ -66,7 +66,7 @@ public class UnitSelectMenu : MonoBehaviour, IReset
 		List<string> allUnits = UnitDetails.Instance.GetAllUnits();
 
 		StartCoroutine(LoadAllWeapons(allUnits));
-		if(CurrentGame.currentGameType == GameManager.GameType.Story)
+		if(CurrentGame.currentGameType == GameManager.GameType.Normal)
 		{
 			StageName.text = "Planet: "+ CurrentGame.currentStage.planetID + " " + CurrentGame.currentStage.stageName;
 			CrystalsText.text = CurrentGame.currentStageProps.Crystals.ToString();
@@ -129,7 +129,7 @@ public class UnitSelectMenu : MonoBehaviour, IReset
 
 	public void CloseMenuAndExitLevel ()
 	{
-		if(CurrentGame.currentGameType == GameManager.GameType.Story)
+		if(CurrentGame.currentGameType == GameManager.GameType.Normal)
 		{
 			CloseUnitSelectMenu();
 			LevelLoader.Instance.LoadLevel(Constants.GameLevels.Scene_Planetary_System, true);
