@@ -272,7 +272,7 @@ public class Enemy : MonoBehaviour,IReset,IDamageType, IPreDeath {
 	
 	void OnTriggerEnter2D(Collider2D other)
 	{	
-		if(other.gameObject.CompareTag(Tags.TagValues[1]))
+		if(other.gameObject.CompareTag(Tags.TagValues[(int)Tags.GameTags.OUnit]))
 		{
 			StartCoroutine( CrashWithWeapon(other.gameObject));	
 		}

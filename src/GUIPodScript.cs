@@ -341,15 +341,15 @@ public class GUIPodScript : MonoBehaviour, IDragDrop, IPointerUpHandler, IPointe
         if (droppedObject != null)
         {
             //check for PODs and dropped objects
-            if ((droppedObject.CompareTag(Tags.TagValues[6]) && podType == PodType.ModulePod)
-                || ((droppedObject.CompareTag(Tags.TagValues[0]) || droppedObject.CompareTag(Tags.TagValues[1])
-                     || droppedObject.CompareTag(Tags.TagValues[22])) && podType == PodType.WeaponPod))
+            if ((droppedObject.CompareTag(Tags.TagValues[(int)Tags.GameTags.Building]) && podType == PodType.ModulePod)
+                || ((droppedObject.CompareTag(Tags.TagValues[(int)Tags.GameTags.DUnit]) || droppedObject.CompareTag(Tags.TagValues[(int)Tags.GameTags.OUnit])
+                     || droppedObject.CompareTag(Tags.TagValues[(int)Tags.GameTags.Explosive])) && podType == PodType.WeaponPod))
             {
                 placedUnit = droppedObject;
                 isOccupied = true;
 
                 //if it is a module, it should be child of the canvas for UI rendering. if a weapon, render inside
-                if (droppedObject.CompareTag(Tags.TagValues[6]))//module
+                if (droppedObject.CompareTag(Tags.TagValues[(int)Tags.GameTags.Building]))//module
                 {
                     droppedObject.transform.SetParent(gameManager.worldUICanvas.transform);
                     droppedObject.transform.localScale = Vector3.one;

@@ -250,7 +250,7 @@ public class UIUnitSlot : MonoBehaviour,IPointerDownHandler,IPointerUpHandler,IP
 					gameManager.constants.ReturnSelectedUnitObject();
 				}else{
 
-					if(hit.CompareTag(Tags.TagValues[20])){
+					if(hit.CompareTag(Tags.TagValues[(int)Tags.GameTags.UIPod])){
 						//DragDrop interface
 						IDragDrop d = hit.gameObject.GetComponent(typeof(IDragDrop)) as IDragDrop;
 						d.DragDrop(gameManager.constants.currentSelectedUnitObject);
@@ -324,9 +324,7 @@ public class UIUnitSlot : MonoBehaviour,IPointerDownHandler,IPointerUpHandler,IP
 		UnitName = name;
 		UnitWeapon unit = Singleton<UnitDetails>.Instance.GetUnitWeapon(name);
 		UnitTagName = unit.type.ToString();
-		Sprite sprite = Singleton<SpritesManager>.Instance.GetIconForUnit(UnitName);
-		
-		icon.sprite = sprite;
+		icon.sprite = Singleton<SpritesManager>.Instance.GetIconForUnit(UnitName);
 		
 		unitAssigned = true;
 
