@@ -53,13 +53,13 @@ public class ItemDropSystem : Singleton<ItemDropSystem> , IInitCallBack{
 	}
 
 	private float dropRadius = 0.5f;
-	private int c = 0;
+	private int retryCount = 0;
 	public void DropRandomItemsAtPosition(Vector3 pos, int numberOfDrops = 1,List<ItemDrop> canDropList = null){
 
-		if((int)CurrentGame.currentGameType == 0)
+		if(CurrentGame.currentGameType == GameManager.GameType.Normal)
 			if(CurrentGame.currentStage.isTutorial == true)return;
 
-		c = 0;
+		retryCount = 0;
 		if(canDropList == null || canDropList.Count == 0){
 			if(numberOfDrops > 1){
 				List<VELTEREL_Point> points = VELTEREL_Utilities.GetPointsOnACircle(numberOfDrops,dropRadius);
@@ -77,7 +77,7 @@ public class ItemDropSystem : Singleton<ItemDropSystem> , IInitCallBack{
 				for(int i = 0; i < numberOfDrops;i++){
 					
 					Vector3 cpos = new Vector3(pos.x + points[i].x, pos.y + points[i].y);
-					c = 0;
+					retryCount = 0;
 					GameObject dropObj = GetDropItemFor(canDropList);
 					if(dropObj != null){
 						ItemDrop d = canDropList.Find(p => p.dropItemID.Equals(dropObj.name));
@@ -106,7 +106,7 @@ public class ItemDropSystem : Singleton<ItemDropSystem> , IInitCallBack{
 			return null;
 		string picked = dropChanceArray [i].name;
 		//check we done this too many times 
-		if(c > itemsList.Count){
+		if(retryCount > itemsList.Count){
 			return null;
 		}
 		//check if can drop item is contained in drop chance array
@@ -114,7 +114,7 @@ public class ItemDropSystem : Singleton<ItemDropSystem> , IInitCallBack{
 		if(d != null){	return GeneralPool.Instance.getItemFromPool(Tags.GameTags.PickUp,picked);	}else{
 		
 			//do itAgain
-			c++;
+			retryCount++;
 			return GetDropItemFor(canDropList);
 		}
 	}
@@ -141,8 +141,7 @@ public class ItemDropSystem : Singleton<ItemDropSystem> , IInitCallBack{
 				System.Random r = new System.Random(UnityEngine.Random.Range(1,1000));
 				amt = r.Next(25,55);
 			}
-			PickUp p = dropItem.GetComponent<PickUp>();
-			p.Initialize(amt,10,pos,true,true);
+			pickupScript.Initialize(amt,10,pos,true,true);
 		}
 	}
 
