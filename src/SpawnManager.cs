@@ -180,8 +180,7 @@ public class SpawnManager : MonoBehaviour {
     }
 
     float GetWaveTime() {
-        float waveTime = avgWaveTime + 1.5f * Mathf.Sin(timeSinceSpawnCycleStart / 5);
-        return waveTime;
+        return avgWaveTime + 1.5f * Mathf.Sin(timeSinceSpawnCycleStart / 5);
     }
 
     void ReadyThemSpawners() {
@@ -222,14 +221,14 @@ public class SpawnManager : MonoBehaviour {
 
     EnemySpawner GetNextHighestPrioritySpawner() {
         tempSpawnerList.Clear();
-        int smalleshHashLane = 0;
+        int smallestValueIndex = 0;
         for(int i = 0; i < SpawnerScripts.Count; i++) {
-            if(spawnerEnemyValues[SpawnerScripts[i]] < spawnerEnemyValues[SpawnerScripts[smalleshHashLane]]) {
-                smalleshHashLane = i;
+            if(spawnerEnemyValues[SpawnerScripts[i]] < spawnerEnemyValues[SpawnerScripts[smallestValueIndex]]) {
+                smallestValueIndex = i;
             }
         }
         for(int j = 0; j < SpawnerScripts.Count; j++) {
-            if(spawnerEnemyValues[SpawnerScripts[j]] == spawnerEnemyValues[SpawnerScripts[smalleshHashLane]]) {
+            if(spawnerEnemyValues[SpawnerScripts[j]] == spawnerEnemyValues[SpawnerScripts[smallestValueIndex]]) {
                 tempSpawnerList.Add(SpawnerScripts[j]);
             }
         }
@@ -248,8 +247,8 @@ public class SpawnManager : MonoBehaviour {
         }
     }
     IEnumerator WaitForLastEnemySpawn() {
-        bool lo = true;
-        while (lo) {
+        bool waiting = true;
+        while (waiting) {
             bool allSpawned = true;
             for (int i = 0; i < SpawnerScripts.Count; i++) {
                 if (SpawnerScripts[i].EnemiesAvailableToSpawn > 0) {
@@ -258,7 +257,7 @@ public class SpawnManager : MonoBehaviour {
                 }
             }
             if (allSpawned)
-                lo = false;
+                waiting = false;
             else
                 yield return new WaitForSeconds(4f);
         }
@@ -288,8 +287,8 @@ public class SpawnManager : MonoBehaviour {
     }
 
     IEnumerator SM_WaitForLastCycleEnemySpawn() {
-        bool lo = true;
-        while (lo) {
+        bool waiting = true;
+        while (waiting) {
             bool allSpawned = true;
             for (int i = 0; i < SpawnerScripts.Count; i++) {
                 if (SpawnerScripts[i].EnemiesAvailableToSpawn > 0) {
@@ -298,7 +297,7 @@ public class SpawnManager : MonoBehaviour {
                 }
             }
             if (allSpawned)
-                lo = false;
+                waiting = false;
             else
                 yield return new WaitForSeconds(3f);
         }

@@ -125,15 +125,12 @@ public class SurvivalModeManager : Singleton<SurvivalModeManager>, IInitCallBack
     #region Functionality
     public SurvivalModeParams GetParamsForDifficulty(DifficultyLevel.name diffLevel)
     {
-        SurvivalModeParams p = SurvivalModeDetails[diffLevel];
-        return p;
+        return SurvivalModeDetails[diffLevel];
     }
 
     public string GetPrefabNameForDifficulty(DifficultyLevel.name diffLevel)
     {
-        SurvivalModeParams p = GetParamsForDifficulty(diffLevel);
-        
-        return (p.PrefabName);
+        return GetParamsForDifficulty(diffLevel).PrefabName;
     }
 
     IEnumerator StartSurvivalModeTimer()
@@ -239,21 +236,21 @@ public class SurvivalModeManager : Singleton<SurvivalModeManager>, IInitCallBack
 
     public int GetBestScore()
     {
-        GameStat avoidance = null;
+        GameStat bestScoreStat = null;
         switch (CurrentGame.currentDifficultyChosen)
         {
             case DifficultyLevel.name.Normal:
-                avoidance = Singleton<GameStatistics>.Instance.GetGameStat("STAT_SURVIVAL_HIGH_SCORE_NORMAL");
+                bestScoreStat = Singleton<GameStatistics>.Instance.GetGameStat("STAT_SURVIVAL_HIGH_SCORE_NORMAL");
                 break;
             case DifficultyLevel.name.Hard:
-                avoidance = Singleton<GameStatistics>.Instance.GetGameStat("STAT_SURVIVAL_HIGH_SCORE_HARD");
+                bestScoreStat = Singleton<GameStatistics>.Instance.GetGameStat("STAT_SURVIVAL_HIGH_SCORE_HARD");
                 break;
             case DifficultyLevel.name.Extreme:
-                avoidance = Singleton<GameStatistics>.Instance.GetGameStat("STAT_SURVIVAL_HIGH_SCORE_EXTREME");
+                bestScoreStat = Singleton<GameStatistics>.Instance.GetGameStat("STAT_SURVIVAL_HIGH_SCORE_EXTREME");
                 break;
             
         }
-        return avoidance.Count;
+        return bestScoreStat.Count;
 
     }
     #endregion

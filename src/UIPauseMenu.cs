@@ -13,17 +13,17 @@ public class UIPauseMenu : MonoBehaviour,IReset {
 	{
 		if (CurrentGame.currentGameType == GameManager.GameType.Normal) {
 			StageDetailsText.text = CurrentGame.currentPlanet.ToString () + " - " + CurrentGame.currentStage.stageName + " - " + CurrentGame.currentDifficultyChosen.ToString();
-			List<VELTEREL_ObjectiveTarget> currObjserved = Singleton<VELTEREL_ObjectivesManager>.Instance.GetAllObjectiveTargets();
+			List<VELTEREL_ObjectiveTarget> objectiveTargets = Singleton<VELTEREL_ObjectivesManager>.Instance.GetAllObjectiveTargets();
 						
-			if(currObjserved.Count >0)
+			if(objectiveTargets.Count >0)
 				ObjectivesHeader.text = "Objectives";
 			else
 				ObjectivesHeader.text = string.Empty;
 
-			for (int i=0; i<currObjserved.Count; i++)
+			for (int i=0; i<objectiveTargets.Count; i++)
 			{
 				GameObject g = Singleton<GeneralPool>.Instance.getItemFromPool(Tags.GameTags.UI, "UIObjectiveDetail");
-				g.GetComponent<UIObjectiveDetail>().Initialize(currObjserved[i]);
+				g.GetComponent<UIObjectiveDetail>().Initialize(objectiveTargets[i]);
 				g.transform.SetParent(ObjectivesContainer.transform);
 				g.transform.localScale = Vector3.one;
 				objectivesGO.Add(g);

@@ -99,8 +99,7 @@ public class UnitDetails : Singleton<UnitDetails>, IInitCallBack
 
     public List<string> GetAllUnits()
     {
-        List<string> allUnits = UnitDetailsDictionary.Keys.ToList<string>();
-        return allUnits;
+        return UnitDetailsDictionary.Keys.ToList<string>();
     }
 
     public List<WeaponParameter> GetUnitWeaponParameters(string unitName)
@@ -151,8 +150,8 @@ public class UnitDetails : Singleton<UnitDetails>, IInitCallBack
             100, 100, 30, defaultUnitHealth, 400, 100, 2, 0, 3f, 1f,
             UnitType.Explosive, new string[2] { "rate_of_fire", "range" }, false);
         //EMP Mine
-        ExplosiveWeapon mothershipMine = new ExplosiveWeapon();
-        CreateWeapon(mothershipMine, "EMP Mine", "A mine which explodes when an enemy enters its range.\nDeals EMP damage stopping enemy(s) for a while\n<color=lime>Effective even for Mothership</color>\nOne time use.", 0,
+        ExplosiveWeapon empMine = new ExplosiveWeapon();
+        CreateWeapon(empMine, "EMP Mine", "A mine which explodes when an enemy enters its range.\nDeals EMP damage stopping enemy(s) for a while\n<color=lime>Effective even for Mothership</color>\nOne time use.", 0,
             100, 100, 30, defaultUnitHealth, 0, 0, 2, 0, 3f, 1f,
             UnitType.Explosive, new string[2] { "rate_of_fire", "range" }, true);
         //EMP Cannon
