@@ -178,7 +178,6 @@ public class EnemyDetails : Singleton<EnemyDetails>, IInitCallBack
 
     public string SM_GetMotherShipIDForCurrentLevel(int level)
     {
-        Dictionary<int, string> Ms =  SM_MothershipsForLevel[CurrentGame.currentDifficultyChosen];
-        return Ms[level];
+        return SM_MothershipsForLevel[CurrentGame.currentDifficultyChosen][level];
     }
 }

@@ -392,9 +392,9 @@ public class GameManager : Singleton<GameManager>,IInitCallBack
     {
         if(UpgradeChain.upgradeUnlocksAtXPLevelDict.Values.Contains(xpLevel))
         {
-            UpgradeChain.UnitUpgradeLevel unlockedUpgradeColor = UpgradeChain.upgradeUnlocksAtXPLevelDict.First(p => p.Value == xpLevel).Key;
+            UpgradeChain.UnitUpgradeLevel unlockedUpgradeLevel = UpgradeChain.upgradeUnlocksAtXPLevelDict.First(p => p.Value == xpLevel).Key;
 
-            Singleton<UISystem>.Instance.ShowGenericUINotification(UpgradeChain.notTag + ((int)unlockedUpgradeColor + 1), GetIconForUpgradeLevel(unlockedUpgradeColor).name);
+            Singleton<UISystem>.Instance.ShowGenericUINotification(UpgradeChain.notTag + ((int)unlockedUpgradeLevel + 1), GetIconForUpgradeLevel(unlockedUpgradeLevel).name);
         }
 		if (Singleton<SurvivalModeManager>.Instance.xplevelUnlocksDict.ContainsKey (xpLevel)) {
 			Singleton<UISystem>.Instance.ShowGenericUINotification(Singleton<SurvivalModeManager>.Instance.xplevelUnlocksDict[xpLevel]);
@@ -728,18 +728,18 @@ public class GameManager : Singleton<GameManager>,IInitCallBack
 
     public void OpenSettingMenu()
     {
-        GameObject settingCanvas = GeneralPool.Instance.getItemFromPool(Tags.GameTags.UI, "UISettings");
+        GeneralPool.Instance.getItemFromPool(Tags.GameTags.UI, "UISettings");
     }
 
     public void OpenProfileMenu()
     {
-        GameObject settingCanvas = GeneralPool.Instance.getItemFromPool(Tags.GameTags.UI, "UIProfile");
+        GeneralPool.Instance.getItemFromPool(Tags.GameTags.UI, "UIProfile");
     }
 
     public void OpenQuestsMenu()
     {
-        GameObject settingCanvas = GeneralPool.Instance.getItemFromPool(Tags.GameTags.UI, "UIProfile");
-        settingCanvas.GetComponent<UIProfile>().OpenQuestsTab();
+        GameObject profileCanvas = GeneralPool.Instance.getItemFromPool(Tags.GameTags.UI, "UIProfile");
+        profileCanvas.GetComponent<UIProfile>().OpenQuestsTab();
     }
 
     #endregion
@@ -922,12 +922,11 @@ public class GameManager : Singleton<GameManager>,IInitCallBack
 
             foreach(var keyVal in objectivesDict)
             {
-                var temp = string.Format(keyVal.Key.displayString, keyVal.Value.maxVal);
-                objectiveStringsList.Add(temp);
+                objectiveStringsList.Add(string.Format(keyVal.Key.displayString, keyVal.Value.maxVal));
             }
 
-            GameObject UIGenericInfo = GeneralPool.Instance.getItemFromPool(Tags.GameTags.UI,"UIGenericInfo");
-            UIGenericInfo.GetComponent<global::UIGenericInfo>().Initialize("Stage Objectives", objectiveStringsList, () =>
+            GameObject genericInfo = GeneralPool.Instance.getItemFromPool(Tags.GameTags.UI,"UIGenericInfo");
+            genericInfo.GetComponent<UIGenericInfo>().Initialize("Stage Objectives", objectiveStringsList, () =>
             {
                 UnPauseGame();
             });

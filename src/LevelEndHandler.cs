@@ -58,7 +58,7 @@ public class LevelEndHandler : MonoBehaviour {
 		Singleton<AudioManager>.Instance.StopMusic(() => {
 			Singleton<AudioManager>.Instance.PlayAudioClip("level_lost", 0.25f);
 			if(CurrentGame.currentGameType == GameManager.GameType.Normal){
-				GameObject tmp = Singleton<GeneralPool>.Instance.getItemFromPool(Tags.GameTags.UI, "LevelFailedMenu") as GameObject;
+				GameObject tmp = Singleton<GeneralPool>.Instance.getItemFromPool(Tags.GameTags.UI, "LevelFailedMenu");
 				tmp.GetComponent<LevelFailedMenu>().Initialize(levelFailedInfo);
 			}else if(CurrentGame.currentGameType == GameManager.GameType.Survival){
 				Singleton<GeneralPool>.Instance.getItemFromPool(Tags.GameTags.UI, "SM_LevelEndMenu");

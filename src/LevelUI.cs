@@ -261,7 +261,7 @@ public class LevelUI : MonoBehaviour {
 
 	void AdjustCamForLatestDisplay()
 	{
-		if((float)((float)Screen.width/Screen.height) == 2f)
+		if((float)Screen.width/Screen.height == 2f)
 		{
 			Debug.Log("18:9 scale adjusting");
 			tk2dCam.CurrentResolutionOverride.autoScaleMode = tk2dCameraResolutionOverride.AutoScaleMode.StretchToFit;
@@ -457,7 +457,7 @@ public class LevelUI : MonoBehaviour {
 
 	public void OpenPauseMenu()
 	{
-		GameObject pauseMenu = Singleton<GeneralPool>.Instance.getItemFromPool(Tags.GameTags.UI,"PauseMenu");
+		Singleton<GeneralPool>.Instance.getItemFromPool(Tags.GameTags.UI,"PauseMenu");
 	}
 	#endregion
 

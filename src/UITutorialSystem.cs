@@ -487,8 +487,7 @@ public class UITutorialSystem : Singleton<UITutorialSystem>, IInitCallBack
     {
         hand.transform.SetParent(this.transform);
         Vector2 pos = VELTEREL_Utilities.GetScreenPosForObject(target);
-        RectTransform rt = hand.transform as RectTransform;
-        rt.transform.position = pos;
+        hand.transform.position = pos;
         hand.transform.localScale = Vector3.one;
     }
 }

@@ -63,9 +63,7 @@ public class UnitSelectMenu : MonoBehaviour, IReset
 	{
 		unitsAvailableToSelect = unitsAvailableCount;
 		UnitsAvailableCount.text = unitsAvailableToSelect.ToString() + " Remaining";
-		List<string> allUnits = UnitDetails.Instance.GetAllUnits();
-
-		StartCoroutine(LoadAllWeapons(allUnits));
+		StartCoroutine(LoadAllWeapons(UnitDetails.Instance.GetAllUnits()));
 		if(CurrentGame.currentGameType == GameManager.GameType.Normal)
 		{
 			StageName.text = "Planet: "+ CurrentGame.currentStage.planetID + " " + CurrentGame.currentStage.stageName;

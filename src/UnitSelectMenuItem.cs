@@ -158,8 +158,7 @@ public class UnitSelectMenuItem : MonoBehaviour, IReset, IPointerClickHandler
 
 		gameObject.name = unitName;
 		type = itemType;
-		Sprite sprite = SpritesManager.Instance.GetIconForUnit(unitName);
-		icon.sprite = sprite;
+		icon.sprite = SpritesManager.Instance.GetIconForUnit(unitName);
 		CheckForLock();
 		CurrentUPGLevelIcon.sprite = GameManager.Instance.GetIconForUpgradeLevel(GameDataManager.Instance.GetUnitUpgradeLevel(unitName));
 		
