@@ -139,8 +139,8 @@ public class Constants
 	
 		for(int i=1;i<=5;i++){
 			LaneDetailsDict.Add("Lane"+i, new Dictionary<string, string>());				
-			((Dictionary<string, string>)LaneDetailsDict["Lane"+i]).Add("laneEnemyCount","0");
-			((Dictionary<string, string>)LaneDetailsDict["Lane"+i]).Add("laneEnemyValue","0");
+			LaneDetailsDict["Lane"+i].Add("laneEnemyCount","0");
+			LaneDetailsDict["Lane"+i].Add("laneEnemyValue","0");
 			
 			spawnCycleDictionary.Add("Lane"+i,false);
 			
@@ -156,20 +156,20 @@ public class Constants
 	
 
 	public GameObject GetLane(string laneName) {
-		return  (GameObject)LaneDictionary[laneName];
+		return  LaneDictionary[laneName];
 		
 	}
 
 	public GameObject GetLaneStart(string laneName) {
-		return  (GameObject)this.LaneStartDict[laneName+"Start"];
+		return  this.LaneStartDict[laneName+"Start"];
 	}
 
 	public GameObject GetLaneTarget(string laneName) {
-		return  (GameObject)this.LaneTargetDict[laneName+"Target"];
+		return  this.LaneTargetDict[laneName+"Target"];
 	}
 
 	public GameObject GetLaneSpawner(string laneName) {
-		return  (GameObject)this.SpawnerDictionary[laneName+"Spawner"];
+		return  this.SpawnerDictionary[laneName+"Spawner"];
 	}
 
 	public string GetLaneDetails(string laneName, string parameter) {

@@ -32,7 +32,7 @@ public class GeneralPool : Singleton<GeneralPool>, IInitCallBack
 		itemPoolTransform = this.transform;
 		LoadAssetDetailsDict ();
 		initCallBack = callBack;
-		StartCoroutine (LoadPool (new System.Action(InitComplete)));
+		StartCoroutine (LoadPool (InitComplete));
 	}
 
 	private void InitComplete(){
@@ -75,7 +75,7 @@ public class GeneralPool : Singleton<GeneralPool>, IInitCallBack
 
 				for (int mInit = 0; mInit < ad.pi.minCount; mInit++)
 				{
-					GameObject go = GameObject.Instantiate(Resources.Load<GameObject>(assetPaths[i])) as GameObject;
+					GameObject go = GameObject.Instantiate(Resources.Load<GameObject>(assetPaths[i]));
 					InitNewPoolItem(go);
 					objectList.Add(go);
 					yield return null;
@@ -118,7 +118,7 @@ public class GeneralPool : Singleton<GeneralPool>, IInitCallBack
 
 
 			returnObjectList = null;
-			returnObjectList = (List<GameObject>)itemPool[tagName][itemName];
+			returnObjectList = itemPool[tagName][itemName];
 			tempObject = null;
 
 			if(returnObjectList.Count > 0)
@@ -132,7 +132,7 @@ public class GeneralPool : Singleton<GeneralPool>, IInitCallBack
 			{
 				if(maxPoolItemCount[itemName].minCount < maxPoolItemCount[itemName].maxCount)
 				{
-					GameObject tempItem = GameObject.Instantiate(Resources.Load<GameObject>(prefabPathDict[itemName])) as GameObject;
+					GameObject tempItem = GameObject.Instantiate(Resources.Load<GameObject>(prefabPathDict[itemName]));
 					if(tempItem != null){
 						InitNewPoolItem(tempItem);
 						tempItem.SetActive (true);

@@ -50,10 +50,10 @@ public class InAppMarketProductLoader : MonoBehaviour {
 
 			if(!idsToExclude.Contains(productIDS[i])){
 				try{
-					var pvi = Soomla.Store.StoreInfo.GetPurchasableItemWithProductId(productIDS[i]) as Soomla.Store.PurchasableVirtualItem;
+					var pvi = Soomla.Store.StoreInfo.GetPurchasableItemWithProductId(productIDS[i]);
 					if(pvi != null){
 						var mi = (pvi.PurchaseType as Soomla.Store.PurchaseWithMarket).MarketItem;
-						GameObject storeItem = Singleton<GeneralPool>.Instance.getItemFromPool(Tags.GameTags.UI, "StoreMarketItem") as GameObject;
+						GameObject storeItem = Singleton<GeneralPool>.Instance.getItemFromPool(Tags.GameTags.UI, "StoreMarketItem");
 						storeItem.transform.SetParent(ProductItemsParent.transform);
 						storeItem.transform.SetAsLastSibling();
 						storeItem.transform.localScale = Vector3.one;

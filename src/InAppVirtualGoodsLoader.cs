@@ -35,7 +35,7 @@ public class InAppVirtualGoodsLoader : MonoBehaviour {
 			try{
 				var pwvi = vgs[i].PurchaseType as Soomla.Store.PurchaseWithVirtualItem;
 				if(pwvi != null){
-					GameObject svi = Singleton<GeneralPool>.Instance.getItemFromPool(Tags.GameTags.UI, "StoreVirtualItem") as GameObject;
+					GameObject svi = Singleton<GeneralPool>.Instance.getItemFromPool(Tags.GameTags.UI, "StoreVirtualItem");
 					svi.transform.SetParent(virtualGoodsParent.transform);
 					svi.transform.localScale = Vector3.one;
 					StoreBuyHelper sbh = svi.GetComponent<StoreBuyHelper>();
