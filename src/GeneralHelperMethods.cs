@@ -213,7 +213,7 @@ public class GeneralHelperMethods : MonoBehaviour {
 	#region RVM
 	
 		public void GetFreeCoins(int amount){
-			GameObject gmo = Singleton<GeneralPool>.Instance.getItemFromPool(Tags.GameTags.UI, "RewardedVideoMenu") as GameObject;
+			GameObject gmo = Singleton<GeneralPool>.Instance.getItemFromPool(Tags.GameTags.UI, "RewardedVideoMenu");
 			gmo.GetComponent<UIRewardedVideo>().Initialize(amount);
 		}
 
@@ -235,7 +235,7 @@ public class GeneralHelperMethods : MonoBehaviour {
 		}
 
 		public void ShowInfoFor(string id){
-			GameObject tmp = Singleton<GeneralPool>.Instance.getItemFromPool(Tags.GameTags.UI, "UIGenericInfo") as GameObject;
+			GameObject tmp = Singleton<GeneralPool>.Instance.getItemFromPool(Tags.GameTags.UI, "UIGenericInfo");
 			
 			Dictionary<string,string> information = Singleton<UniverseInfo>.Instance.GetInfo(id);
 			
@@ -247,7 +247,7 @@ public class GeneralHelperMethods : MonoBehaviour {
 		}
 
 		public void ShowCurrentPSystemInfo(){
-			GameObject tmp = Singleton<GeneralPool>.Instance.getItemFromPool(Tags.GameTags.UI, "UIGenericInfo") as GameObject;
+			GameObject tmp = Singleton<GeneralPool>.Instance.getItemFromPool(Tags.GameTags.UI, "UIGenericInfo");
 			
 			Dictionary<string,string> information = Singleton<UniverseInfo>.Instance.GetInfo (CurrentGame.currentSystemID);
 			
@@ -259,7 +259,7 @@ public class GeneralHelperMethods : MonoBehaviour {
 		}
 
 		public void ShowCurrentPlanetInfo(){
-			GameObject tmp = Singleton<GeneralPool>.Instance.getItemFromPool(Tags.GameTags.UI, "UIGenericInfo") as GameObject;
+			GameObject tmp = Singleton<GeneralPool>.Instance.getItemFromPool(Tags.GameTags.UI, "UIGenericInfo");
 
 			Dictionary<string,string> information = Singleton<UniverseInfo>.Instance.GetInfo (MyUniverse.PlanetTagValues[(int)CurrentGame.currentPlanet]);
 
@@ -360,23 +360,23 @@ public class GeneralHelperMethods : MonoBehaviour {
 						if(nextStage.isTutorial == true){
 							Singleton<LevelLoader>.Instance.LoadLevel(Constants.GameLevels.Scene_Main_Level);
 						}else{
-							GameObject tmp = Singleton<GeneralPool>.Instance.getItemFromPool(Tags.GameTags.UI, "PlanetPlayMenu") as GameObject;
+							GameObject tmp = Singleton<GeneralPool>.Instance.getItemFromPool(Tags.GameTags.UI, "PlanetPlayMenu");
 							tmp.GetComponent<PlanetPlayMenu> ().Initialize (nextStage);
 						}
 				}else{
-						NORLAVIA_PlanetarySystem pseq = Singleton<PlanetSystemDetails>.Instance.GetPlanetarySystemForStageID(Singleton<GameDataManager>.Instance.GetLastCompletedStageID());
-					if(pseq != null){
-						bool flag = Singleton<PlanetSystemDetails>.Instance.AreThereUncapturedPlanetsInPlanetarySystem(pseq);
-						if(flag == true){
-							CurrentGame.currentSystemID = pseq.ID;
+						NORLAVIA_PlanetarySystem psystem = Singleton<PlanetSystemDetails>.Instance.GetPlanetarySystemForStageID(Singleton<GameDataManager>.Instance.GetLastCompletedStageID());
+					if(psystem != null){
+						bool hasUncapturedPlanets = Singleton<PlanetSystemDetails>.Instance.AreThereUncapturedPlanetsInPlanetarySystem(psystem);
+						if(hasUncapturedPlanets == true){
+							CurrentGame.currentSystemID = psystem.ID;
 							Singleton<LevelLoader>.Instance.LoadLevel(Constants.GameLevels.Scene_Planetary_System);
 						}else{
-							bool frag = Singleton<PlanetSystemDetails>.Instance.AreThereNewStagesAvailableInPlanetarySystem(pseq);
-							if(frag == true){
-								CurrentGame.currentSystemID = pseq.ID;
+							bool hasNewStages = Singleton<PlanetSystemDetails>.Instance.AreThereNewStagesAvailableInPlanetarySystem(psystem);
+							if(hasNewStages == true){
+								CurrentGame.currentSystemID = psystem.ID;
 								Singleton<LevelLoader>.Instance.LoadLevel(Constants.GameLevels.Scene_Planetary_System);
 							}else{
-								CurrentGame.psystemSelectPrompt = Singleton<PlanetSystemDetails>.Instance.GetPlanetarySystemIndex(pseq) + 1;
+								CurrentGame.psystemSelectPrompt = Singleton<PlanetSystemDetails>.Instance.GetPlanetarySystemIndex(psystem) + 1;
 								Singleton<LevelLoader>.Instance.LoadLevel(Constants.GameLevels.Scene_Planetary_System_Select);
 							}
 						}
@@ -390,8 +390,7 @@ public class GeneralHelperMethods : MonoBehaviour {
 	#region TEST LEVEL HELPERS
 
 		public void SetCurrentPlanet(string planetName){
-			MyUniverse.Planets newValue = (MyUniverse.Planets)System.Enum.Parse(typeof(MyUniverse.Planets), planetName, true);
-			CurrentGame.currentPlanet = newValue;
+			CurrentGame.currentPlanet = (MyUniverse.Planets)System.Enum.Parse(typeof(MyUniverse.Planets), planetName, true);
 		}
 
 		public void SetCurrentEnemyBatch(string enemyBatch){
@@ -420,9 +419,9 @@ public class GeneralHelperMethods : MonoBehaviour {
 
 		public void SetMWFU(string val){
 			NORLAVIA_PlanetStage test = Singleton<PlanetSystemDetails>.Instance.GetPlanetStage ("test101");
-			int flag = int.Parse (val); bool fgl;
-			if (flag == 1) fgl = true; else fgl = false;
-			test.stageProperties [0].MWFU = fgl;
+			int flag = int.Parse (val); bool mwfu;
+			if (flag == 1) mwfu = true; else mwfu = false;
+			test.stageProperties [0].MWFU = mwfu;
 		}
 
 		public void SetECFB(string val){
