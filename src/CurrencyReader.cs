@@ -29,8 +29,8 @@ public class CurrencyReader : MonoBehaviour {
 	private void HandlevirtualCurrencyBalanceUpdated (VirtualCurrency vc, int balance, int amountAdded){
 		if(vc.ItemId.Equals(CurrencyID)){
 			currAmount = balance;
-			int currAmount2 = currAmount - amountAdded;
-			LeanTween.value(gameObject, SetAmount, (float)currAmount2, (float)balance, .7f).setEase(LeanTweenType.easeOutSine).setIgnoreTimeScale(true);
+			int previousAmount = currAmount - amountAdded;
+			LeanTween.value(gameObject, SetAmount, (float)previousAmount, (float)balance, .7f).setEase(LeanTweenType.easeOutSine).setIgnoreTimeScale(true);
 		}else{
 			ReadCurrency();
 		}
@@ -48,7 +48,7 @@ public class CurrencyReader : MonoBehaviour {
 	}
 
 	private void SetAmount(float value){
-		int amm = (int)Mathf.FloorToInt(value);
+		int amm = Mathf.FloorToInt(value);
 		Amount.text = amm.ToString();
 	}
 }

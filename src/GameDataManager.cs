@@ -257,10 +257,10 @@ public class GameDataManager : Singleton<GameDataManager>, IInitCallBack
 	//=========== planetary systems
 	void InitPSystemsDataList(){
 		psystemsDataList.Clear ();
-		List<NORLAVIA_PlanetarySystem> alsyss = Singleton<PlanetSystemDetails>.Instance.PlanetarySystems;
-		for (int i = 0; i < alsyss.Count; i++) {
+		List<NORLAVIA_PlanetarySystem> allSystems = Singleton<PlanetSystemDetails>.Instance.PlanetarySystems;
+		for (int i = 0; i < allSystems.Count; i++) {
 			PlanetarySystemsData data  = new PlanetarySystemsData();
-			data.systemID = alsyss[i].ID;
+			data.systemID = allSystems[i].ID;
 			if(i != 0){
 				data.isLocked = true;
 			}	

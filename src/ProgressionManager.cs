@@ -172,9 +172,7 @@ public class ProgressionManager : Singleton<ProgressionManager> {
 
 	int GetLevelForXP(int xpp)
 	{
-		int level = XPLevelHelper.GetLevelForXP (xpp);
-		
-		return level;
+		return XPLevelHelper.GetLevelForXP (xpp);
 	}
 
 	int GetXPForLevel(int level)
@@ -195,10 +193,10 @@ public class ProgressionManager : Singleton<ProgressionManager> {
 			unlocksAtXPLevelDict.Add (level, new Dictionary<string, string> ());
 
 		List<string> keys = new List<string>(unlocks.Keys);
-		List<string> de = new List<string> (unlocks.Values);
+		List<string> values = new List<string> (unlocks.Values);
 
 		for (int i=0; i<unlocks.Count; i++)
-			unlocksAtXPLevelDict [level].Add (keys [i], de [i]);
+			unlocksAtXPLevelDict [level].Add (keys [i], values [i]);
 	}
 
 	public void RegisterUnlock(string ID, string Name, int level)

@@ -527,9 +527,7 @@ public class RewardSystem : Singleton<RewardSystem>, IInitCallBack
 
     private List<Soomla.VirtualItemReward> CloneList(List<Soomla.VirtualItemReward> rewards)
     {
-        List<Soomla.VirtualItemReward> clonedRewards = rewards.ConvertAll(r => new Soomla.VirtualItemReward(r.ID, r.Name, r.AssociatedItemId, r.Amount));
-
-        return clonedRewards;
+        return rewards.ConvertAll(r => new Soomla.VirtualItemReward(r.ID, r.Name, r.AssociatedItemId, r.Amount));
     }
 
     public void AddRewardBonus(string rewardid, string assItemId, string bonusMsg, int bonusPercentage)

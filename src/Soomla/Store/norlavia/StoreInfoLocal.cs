@@ -109,12 +109,12 @@ namespace Soomla.Store.norlavia
 		
 		public List<string> GetCurrencyPackIDS()
 		{
-			List<string> iDS = new List<string>();
+			List<string> ids = new List<string>();
 			foreach(KeyValuePair<string,string> item in CurrencyPacksID)
 			{
-				iDS.Add(item.Value);
+				ids.Add(item.Value);
 			}
-			return iDS;
+			return ids;
 		}
 		
 		public List<string> GetMarketPurchasableVirtualGoodIDS()
