@@ -20,7 +20,7 @@ public class DefenseUnit : MonoBehaviour, IReset, IDamageType, IInitialize, IPre
         Shield
     }
 
-	[HeaderAttribute("Sprites List")]
+	[Header("Sprites List")]
 	[SerializeField]
 	public List<tk2dSprite> spritesList = new List<tk2dSprite> ();
 

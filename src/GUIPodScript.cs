@@ -319,7 +319,7 @@ public class GUIPodScript : MonoBehaviour, IDragDrop, IPointerUpHandler, IPointe
             if (placedUnit != null)
             {
                 GameObject popUp = null;
-                if (UnityEngine.Camera.main.WorldToScreenPoint(gameObject.transform.position).y >= UnityEngine.Screen.height / 2)
+                if (Camera.main.WorldToScreenPoint(gameObject.transform.position).y >= Screen.height / 2)
                     Singleton<UISystem>.Instance.OpenPopUpAtObject(gameObject,
                                                               "UpgradeMenuDown", UISystem.PopUpPosition.Below, out popUp);
                 else
@@ -401,7 +401,7 @@ public class GUIPodScript : MonoBehaviour, IDragDrop, IPointerUpHandler, IPointe
 
     }
 
-    System.Collections.IEnumerator DropUnit(string name, Tags.GameTags unitTag)
+    IEnumerator DropUnit(string name, Tags.GameTags unitTag)
     {
         //small wait before dropping unit
         yield return new WaitForSeconds(Random.Range(0.05f, 0.2f));
