@@ -1,10 +1,11 @@
 using UnityEngine;
+using System.Collections.Generic;
 using System.Linq;
 
 public class SpritesManager : Singleton<SpritesManager>,IInitCallBack {
 
 	public string SpriteSheetsPath;
-    public System.Collections.Generic.List<UnityEngine.Sprite> allSprites = new System.Collections.Generic.List<UnityEngine.Sprite>();
+    public List<Sprite> allSprites = new List<Sprite>();
 
     public void Init(System.Action callBack)
     {
@@ -35,7 +36,7 @@ public class SpritesManager : Singleton<SpritesManager>,IInitCallBack {
 		SplashScreen.UnRegisterSingleton(gameObject);
 	}
 		
-    public UnityEngine.Sprite GetIconForUnit(string unitName)
+    public Sprite GetIconForUnit(string unitName)
     {
         var unitIcon = allSprites.FirstOrDefault(p => p.name.Equals(unitName));
         if (unitIcon != null)
@@ -45,7 +46,7 @@ public class SpritesManager : Singleton<SpritesManager>,IInitCallBack {
         return Singleton<GameManager>.Instance.GetEmtptyIcon();
     }
 
-    public UnityEngine.Sprite GetUIIconFor(string name)
+    public Sprite GetUIIconFor(string name)
     {
         var icon = allSprites.FirstOrDefault(p => p.name.Equals(name));
         if (icon != null)
@@ -55,14 +56,14 @@ public class SpritesManager : Singleton<SpritesManager>,IInitCallBack {
         return Singleton<GameManager>.Instance.GetEmtptyIcon();
     }
 
-    public UnityEngine.Sprite GetEmptySprite()
+    public Sprite GetEmptySprite()
     {
         return Singleton<GameManager>.Instance.GetEmtptyIcon();
     }
 
-    public UnityEngine.Sprite GetMedalSpriteForDifficulty(DifficultyLevel.name diffLevel)
+    public Sprite GetMedalSpriteForDifficulty(DifficultyLevel.name diffLevel)
     {
-        UnityEngine.Sprite displayed;
+        Sprite displayed;
         switch (diffLevel)
         {
             case DifficultyLevel.name.Normal:
