@@ -58,16 +58,16 @@ public class GameDifficultyManager : Singleton<GameDifficultyManager>, IInitCall
     public int GetEnemyCountForSpawnCycle(int spawnCycle, float a, float b)
     {
 
-        int spawnCycle1 = spawnCycle;
+        int cycle = spawnCycle;
         if(spawnCycle == 0)
         {
-            spawnCycle1 = 1;
+            cycle = 1;
         }
 
         if (a == 0)
             a = 1;
 
-        float res = a * Mathf.Log10(spawnCycle1) * 3 * spawnCycle1 / (spawnCycle1 + 12) * Mathf.Pow(Mathf.Cos(1.84f * spawnCycle1), 2f) - 1.4f * Mathf.Pow(Mathf.Cos(1.5f * spawnCycle1), 3f) + spawnCycle1 / b;
+        float res = a * Mathf.Log10(cycle) * 3 * cycle / (cycle + 12) * Mathf.Pow(Mathf.Cos(1.84f * cycle), 2f) - 1.4f * Mathf.Pow(Mathf.Cos(1.5f * cycle), 3f) + cycle / b;
 
 		int rounded = Mathf.CeilToInt(res);
 
