@@ -103,14 +103,14 @@ public class VELTEREL_AdManager : Singleton<VELTEREL_AdManager>, IInitCallBack
             VELTEREL_ChartBoost.Instance.CacheRewardedVideo();
         }
     }
-    void ShowAd(float duration)
+    void ShowAd(float delay)
     {
-        StartCoroutine(ShowAdAfter(duration));
+        StartCoroutine(ShowAdAfter(delay));
     }
 
-    IEnumerator ShowAdAfter(float dur)
+    IEnumerator ShowAdAfter(float delay)
     {
-        yield return new WaitForSeconds(dur);
+        yield return new WaitForSeconds(delay);
         ShowInterstitialAd();
     }
     
